@@ -402,6 +402,12 @@ namespace Autodesk.Electrical
             ExecuteCommand(cmdText);
         }
 
+        public void RenameColumn(String tableName, String oldColName, String newColName)
+        {
+            String cmdText = "ALTER TABLE [" + tableName + "] RENAME COLUMN [" + oldColName + "] TO [" + newColName + "]";
+            ExecuteCommand(cmdText);
+        }
+
         #endregion
 
         #region helper functions, controlling [table/column/content] access rights

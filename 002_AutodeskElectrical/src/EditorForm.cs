@@ -294,7 +294,7 @@ namespace Autodesk.Electrical
 						dbinterface.RemoveTable(tablename);
 						if(dataset.Tables[tablename]!=null)
 							dataset.Tables.Remove(tablename);
-						tableTree.Nodes.Remove(tn);
+						tn.Remove();
 
 						string nodename = NameParser.getGroup(tablename);
 						// A group node is removed once its last table is gone.
@@ -497,9 +497,23 @@ namespace Autodesk.Electrical
 					tbPage.GridView.UserAddingColumn += new EventHandler(dataGridView_UserAddingColumn);
 					tbPage.GridView.UserDeletingColumn += new UserDeletingColumnEventHandler(dataGridView_ColumnRemoved);
 					tbPage.GridView.UserCopyingColumn += new UserCopyingColumnEventHandler(dataGridView_UserCopyingColumn);
+					tbPage.GridView.AfterEditColumnName += new AfterEditColumnNameEventHandler(dataGridView_AfterEditColumnName);
+					tbPage.GridView.DGV.CellBeginEdit += new DataGridViewCellCancelEventHandler(dataGridView_CellBeginEdit);
+					// The CODE column of a motor current map picks one column of the matching
+					// MOTOR_I_CALC table.
+					if(tableName.Contains(DBInterface.MOTOR_I_MAP))
+					{
+						tbPage.GridView.DGV.ColumnAdded += new DataGridViewColumnEventHandler(dataGridView_AddComboBoxColumn);
+						tbPage.GridView.DGV.DataError += new DataGridViewDataErrorEventHandler(Motor_I_Map_ComboColDataError);
+					}
 					dbinterface.LoadTable(tableName, dataset);
 					tbPage.GridView.DGV.DataError += new DataGridViewDataErrorEventHandler(dataGridView_DataError);
+					// Columns removed while the table is bound (ID, CODE) must meet no auto-sizing and no
+					// new-row placeholder, which Mono's grid fails on.
+					tbPage.GridView.DGV.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
+					tbPage.GridView.DGV.AllowUserToAddRows = false;
 					tbPage.GridView.SetDataSource(dataset.Tables[tableName]);
+					tbPage.GridView.DGV.AllowUserToAddRows = true;
 					// Fixed-content tables can still be opened, but their cells and rows cannot be
 					// edited or deleted.
 					if(dbinterface.IsFixedContent(tableName))
@@ -509,7 +523,6 @@ namespace Autodesk.Electrical
 					}
 					tableTab.TabPages.Add(tbPage);
 					tableTab.SelectedTab=tbPage;
-					tbPage.GridView.DGV.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
 					if(tableName.Contains("OPT"))
 						tbPage.GridView.DGV.Columns["CODE"].ReadOnly=true;
 				}
@@ -765,6 +778,46 @@ namespace Autodesk.Electrical
                 while (widthQueue.Count!=0)
 					dgv.Columns[j++].Width = (int)widthQueue.Dequeue();
 				dgv.Show();
+			}
+		}
+
+		/// <summary>
+		/// Keeping the name changes nothing. An empty name, or one another column has, is refused
+		/// as for a new column and the header stays. Otherwise the column is renamed in the
+		/// database and the DataSet.
+		/// </summary>
+		private void dataGridView_AfterEditColumnName(object sender, ColumnRenameEventArgs e)
+		{
+			string tableName = ((NavigatorDGVUserControl)sender).TableName;
+			string newColName = e.NewColumnName.Trim();
+			if(newColName.Equals(e.OldColumnName))
+				return;
+			e.Cancel = true;
+			if(newColName.Equals("") || columnNameExist(dataset.Tables[tableName], newColName))
+			{
+				System.Collections.Generic.Dictionary<string, string> values = 
+					new System.Collections.Generic.Dictionary<string, string>();
+				values.Add("newColName", newColName);
+				Autodesk.Windows.TaskDialog dlg = Autodesk.Windows.TaskDialog.CreateFromFile(
+					Autodesk.ACE.AceTaskDialogsRef.Source(), "AceDBEditor.ColNameExist", values);
+				dlg.Show(this);
+				return;
+			}
+			try
+			{
+				dbinterface.RenameColumn(tableName, e.OldColumnName, newColName);
+				dataset.Tables[tableName].Columns[e.OldColumnName].ColumnName = newColName;
+				e.Cancel = false;
+			}
+			catch(Exception)
+			{
+				string activity = AeDBEditor.RM.GetString("IDS_RENAMECOLUMN");
+				System.Collections.Generic.Dictionary<string, string> opFailedValues = 
+					new System.Collections.Generic.Dictionary<string, string>();
+				opFailedValues.Add("operation", activity);
+				Autodesk.Windows.TaskDialog opFailedDlg = Autodesk.Windows.TaskDialog.CreateFromFile(
+					Autodesk.ACE.AceTaskDialogsRef.Source(), "AceDBEditor.OperationFailed", opFailedValues);
+				opFailedDlg.Show(this);
 			}
 		}
 
