@@ -62,7 +62,7 @@ namespace Autodesk.ACE.LispUtil
 			}
 
 			// Begin List
-			rb.Add (new Autodesk.AutoCAD.DatabaseServices.TypedValue(LispUtil.RTLB));
+			rb.Add (new Autodesk.AutoCAD.DatabaseServices.TypedValue((int) Autodesk.AutoCAD.Runtime.LispDataType.ListBegin));
 
 			// Main 
 			AddPropertyValue (rb, CatalogNumber);
@@ -74,18 +74,18 @@ namespace Autodesk.ACE.LispUtil
 			{
 				// An empty or missing pin list becomes a single nil rather than an empty sublist,
 				// so the LISP side sees nil in this slot either way.
-				rb.Add (new Autodesk.AutoCAD.DatabaseServices.TypedValue(LispUtil.RTNIL));
+				rb.Add (new Autodesk.AutoCAD.DatabaseServices.TypedValue((int) Autodesk.AutoCAD.Runtime.LispDataType.Nil));
 			}
 			else
 			{
 				// Pins go into a nested sublist, so the outer list keeps a fixed number of
 				// top-level elements whatever the pin count.
-				rb.Add (new Autodesk.AutoCAD.DatabaseServices.TypedValue(LispUtil.RTLB));
+				rb.Add (new Autodesk.AutoCAD.DatabaseServices.TypedValue((int) Autodesk.AutoCAD.Runtime.LispDataType.ListBegin));
 				foreach (string item in PinList)
 				{
 					AddPropertyValue(rb, item);
 				}
-				rb.Add (new Autodesk.AutoCAD.DatabaseServices.TypedValue(LispUtil.RTLE));
+				rb.Add (new Autodesk.AutoCAD.DatabaseServices.TypedValue((int) Autodesk.AutoCAD.Runtime.LispDataType.ListEnd));
 			}
 
 			AddPropertyValue (rb, TextValue);
@@ -105,7 +105,7 @@ namespace Autodesk.ACE.LispUtil
 			AddPropertyValue (rb, AltManufacturer1);
 			AddPropertyValue (rb, AltAssemblyCode1);
 			AddPropertyValue (rb, AltCategory1);
-			rb.Add (new Autodesk.AutoCAD.DatabaseServices.TypedValue(LispUtil.RTLE));
+			rb.Add (new Autodesk.AutoCAD.DatabaseServices.TypedValue((int) Autodesk.AutoCAD.Runtime.LispDataType.ListEnd));
 		}
 
 		// Add a property to result buffer
@@ -115,16 +115,16 @@ namespace Autodesk.ACE.LispUtil
 			{
 				// A null string becomes nil instead of an empty string, so the LISP side can tell
 				// an unset property from a blank one.
-				rb.Add (new Autodesk.AutoCAD.DatabaseServices.TypedValue(LispUtil.RTNIL));
+				rb.Add (new Autodesk.AutoCAD.DatabaseServices.TypedValue((int) Autodesk.AutoCAD.Runtime.LispDataType.Nil));
 				return;
 			}
-			rb.Add (new Autodesk.AutoCAD.DatabaseServices.TypedValue(LispUtil.RTSTR, param));
+			rb.Add (new Autodesk.AutoCAD.DatabaseServices.TypedValue((int) Autodesk.AutoCAD.Runtime.LispDataType.Text, param));
 		}
 
 		// Add a property to result buffer
 		private void AddPropertyValue(Autodesk.AutoCAD.DatabaseServices.ResultBuffer rb, short param)
 		{
-			rb.Add (new Autodesk.AutoCAD.DatabaseServices.TypedValue(LispUtil.RTSHORT, param));
+			rb.Add (new Autodesk.AutoCAD.DatabaseServices.TypedValue((int) Autodesk.AutoCAD.Runtime.LispDataType.Int16, param));
 		}
 	}
 }
