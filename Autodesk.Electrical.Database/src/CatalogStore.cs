@@ -271,7 +271,7 @@ namespace Autodesk.Electrical.Database
                 foreach (DataColumn col in row.Table.Columns)
                 {
                     string value = Convert.ToString(row[col], CultureInfo.InvariantCulture);
-                    if (!col.AutoIncrement && !string.IsNullOrWhiteSpace(value))
+                    if (col.ColumnName != LibraryDBConstants.RECNUM_COLUMN && !string.IsNullOrWhiteSpace(value))
                         values.Add(col.ColumnName, value.Trim());
                 }
                 if (values.Count == 0)

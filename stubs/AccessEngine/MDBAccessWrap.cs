@@ -144,7 +144,11 @@ namespace AceMgdUtils
         /// Turns one Access statement into the SQLite statements that do the same:
         /// - SELECT * INTO [New] FROM [Old]: a new table with the columns and declared types of Old
         ///   (no key, as in Access), filled from Old;
-        /// - ALTER TABLE [T] ADD PRIMARY KEY (cols): a unique index on the columns.
+        /// - ALTER TABLE [T] ADD PRIMARY KEY (cols): a unique index on the columns;
+        /// - SELECT [DISTINCT] TOP n ...: the same query with LIMIT n at its end;
+        /// - CREATE TABLE: a COUNTER (AutoNumber) key becomes INTEGER PRIMARY KEY AUTOINCREMENT, which
+        ///   numbers new rows and never reuses a number, and text columns compare ignoring case;
+        /// - DROP INDEX [I] ON [T]: DROP INDEX [I].
         /// Any other statement is passed on as it is.
         /// </summary>
         protected List<string> TranslateSql(string sql)
@@ -164,6 +168,24 @@ namespace AceMgdUtils
             if (m.Success)
             {
                 result.Add("CREATE UNIQUE INDEX " + Quote(Unquote(m.Groups[1].Value) + "_PrimaryKey") + " ON " + m.Groups[1].Value + " (" + m.Groups[2].Value + ")");
+                return result;
+            }
+            m = Regex.Match(sql, @"^\s*SELECT\s+(DISTINCT\s+)?TOP\s+\(?\s*(\d+)\s*\)?\s+(.*?)\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            if (m.Success)
+            {
+                result.Add("SELECT " + m.Groups[1].Value + m.Groups[3].Value + " LIMIT " + m.Groups[2].Value);
+                return result;
+            }
+            if (Regex.IsMatch(sql, @"^\s*CREATE\s+TABLE\s", RegexOptions.IgnoreCase))
+            {
+                string create = Regex.Replace(sql, @"(?<!\[)\bCOUNTER\b(?!\])(\s+PRIMARY\s+KEY)?", c => c.Groups[1].Success ? "INTEGER PRIMARY KEY AUTOINCREMENT" : "INTEGER", RegexOptions.IgnoreCase);
+                result.Add(Regex.Replace(create, @"(?<!\[)\b(TEXT|CHAR|VARCHAR|MEMO|LONGTEXT)\b(\s*\(\s*\d+\s*\))?(?!\])", "$0 COLLATE NOCASE", RegexOptions.IgnoreCase));
+                return result;
+            }
+            m = Regex.Match(sql, @"^\s*DROP\s+INDEX\s+" + Name + @"\s+ON\s+" + Name + @"\s*;?\s*$", RegexOptions.IgnoreCase);
+            if (m.Success)
+            {
+                result.Add("DROP INDEX " + m.Groups[1].Value);
                 return result;
             }
             result.Add(sql);
