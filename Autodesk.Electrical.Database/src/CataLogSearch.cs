@@ -60,6 +60,11 @@ namespace Autodesk.Electrical.Database
         /// </summary>
         public bool executeSearch(string searchText, string blockName, bool filterByBlock, ExceptionHandler exceptionHandler, int[] visibleColumns)
         {
+            if (string.IsNullOrEmpty(_category))
+            {
+                ResultView = null;
+                return false;
+            }
             try
             {
                 DataTable table = _store.LoadCachedTable(_category);
@@ -77,13 +82,21 @@ namespace Autodesk.Electrical.Database
         /// <summary>
         /// A search by a condition on the columns (as getExistingItemSearchString and
         /// executeListDefQuery give it). LastSearch becomes the condition's values as free text.
+        /// A category that cannot be read, or a condition that cannot be applied, finds nothing.
         /// </summary>
         public bool executeParametricSearch(string category, string criteria, string blockName, bool filterByBlock)
         {
             _category = category;
-            DataTable table = _store.LoadCachedTable(category);
             LastSearch = CatalogSearchFilter.ValuesAsFreeText(criteria);
-            return Show(table, criteria, blockName, filterByBlock);
+            try
+            {
+                return Show(_store.LoadCachedTable(category), criteria, blockName, filterByBlock);
+            }
+            catch (Exception ex) when (ex is AceDataAccessException || ex is DataException)
+            {
+                ResultView = null;
+                return false;
+            }
         }
 
         /// <summary>A search for an item by its manufacturer, catalog number and assembly code, each only when given.</summary>

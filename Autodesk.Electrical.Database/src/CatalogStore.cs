@@ -430,10 +430,12 @@ namespace Autodesk.Electrical.Database
             full.Load(_db.Query("SELECT * FROM " + _builder.GetDbSafeName(category)).CreateDataReader());
 
             IEnumerable<DataRow> rows;
-            if (favoritesTable != null)
-                rows = full.Rows.Cast<DataRow>().Where(r => favoritesTable.Rows.Cast<DataRow>().Any(f => SameRow(r, f)));
-            else if (searchView != null)
-                rows = full.Rows.Cast<DataRow>().Where(r => searchView.Cast<DataRowView>().Any(v => SameRow(r, v.Row)));
+            if (favoritesTable != null || searchView != null)
+            {
+                IEnumerable<DataRow> shown = favoritesTable != null ? favoritesTable.Rows.Cast<DataRow>() : searchView.Cast<DataRowView>().Select(v => v.Row);
+                HashSet<string> keys = new HashSet<string>(shown.Select(RowKey), StringComparer.OrdinalIgnoreCase);
+                rows = full.Rows.Cast<DataRow>().Where(r => keys.Contains(RowKey(r)));
+            }
             else if (!string.IsNullOrWhiteSpace(subQuery))
                 rows = full.Select(subQuery);
             else
@@ -690,13 +692,12 @@ namespace Autodesk.Electrical.Database
                 Convert.ToString(row[LibraryDBConstants.ASSEMBLYCODE_COLUMN, version], CultureInfo.InvariantCulture)), args);
         }
 
-        /// <summary>The same database row in two tables: by record number, else by item columns.</summary>
-        private static bool SameRow(DataRow a, DataRow b)
+        /// <summary>What makes a row the same database row in two tables: its record number, else its item columns.</summary>
+        private static string RowKey(DataRow row)
         {
-            string recnum = LibraryDBConstants.RECNUM_COLUMN;
-            if (a.Table.Columns.Contains(recnum) && b.Table.Columns.Contains(recnum) && !(a[recnum] is DBNull))
-                return Equals(Convert.ToString(a[recnum], CultureInfo.InvariantCulture), Convert.ToString(b[recnum], CultureInfo.InvariantCulture));
-            return IsItemRow(a, new CatalogItemID(Text(b, LibraryDBConstants.MANUFACTURER_COLUMN), Text(b, LibraryDBConstants.CATALOG_COLUMN), Text(b, LibraryDBConstants.ASSEMBLYCODE_COLUMN)));
+            if (row.Table.Columns.Contains(LibraryDBConstants.RECNUM_COLUMN) && !(row[LibraryDBConstants.RECNUM_COLUMN] is DBNull))
+                return Text(row, LibraryDBConstants.RECNUM_COLUMN);
+            return Text(row, LibraryDBConstants.MANUFACTURER_COLUMN) + "\n" + Text(row, LibraryDBConstants.CATALOG_COLUMN) + "\n" + Text(row, LibraryDBConstants.ASSEMBLYCODE_COLUMN);
         }
 
         private static bool IsItemRow(DataRow row, CatalogItemID item)
