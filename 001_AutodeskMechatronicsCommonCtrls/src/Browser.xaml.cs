@@ -9,7 +9,8 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Interop;
 using System.Windows.Shapes;
-using System.Data.OleDb;
+using NPOI.HSSF.UserModel;
+using NPOI.SS.UserModel;
 using System.IO;
 using System.Windows.Media.TextFormatting;
 using System.Windows.Threading;
@@ -17,14 +18,11 @@ using System.Collections.Generic;
 using Autodesk.Mechatronics.Core;
 using Autodesk.Mechatronics.UIFramework.DAP;
 using System.Collections.ObjectModel;
-using Autodesk.Mechatronics.UIFramework.Dialog;
 using System.Linq;
 using Microsoft.Win32;
 using System.ComponentModel;
 using System.Threading;
-using Autodesk.Mechatronics.Core.ExceptionLite;
 using System.Data;
-using Autodesk.Mechatronics.AdUiPalettes.CompImporter;
 
 namespace Autodesk.Mechatronics.CommonCtrls
 {
@@ -67,6 +65,7 @@ namespace Autodesk.Mechatronics.CommonCtrls
         private DispatcherTimer _syncTimer = null;
         private TimeSpan _elapsedTimeSpan;
         private DateTime start;
+        private bool _isSyncTimerPaused = false;
 
 
         /// <summary>
@@ -139,6 +138,7 @@ namespace Autodesk.Mechatronics.CommonCtrls
                 // start marks the beginning of this countdown, so PauseSyncTimer can measure
                 // elapsed time.
                 start = DateTime.Now;
+                _isSyncTimerPaused = false;
                 _syncTimer.Start();
             }
             else
@@ -176,19 +176,21 @@ namespace Autodesk.Mechatronics.CommonCtrls
             {
                 _elapsedTimeSpan = DateTime.Now - start;
                 _syncTimer.Stop();
+                _isSyncTimerPaused = true;
             }
         }
 
         /// <summary>
         /// Shortens Interval by the paused elapsed time. For example, a 5 min interval paused after
         /// 2 min resumes with 3 min. The subtraction is cumulative: Interval is not restored after
-        /// the tick, so the next cycle keeps the reduced value until StartSyncTimer resets it. It
-        /// also runs when the timer was never paused, using the last stored elapsed value.
+        /// the tick, so the next cycle keeps the reduced value until StartSyncTimer resets it. Only a
+        /// timer that PauseSyncTimer stopped is started again.
         /// </summary>
         public void ResumeSyncTimer()
         {
-            if (_syncTimer != null)
+            if (_syncTimer != null && _isSyncTimerPaused)
             {
+                _isSyncTimerPaused = false;
                 _syncTimer.Interval -= _elapsedTimeSpan;
                 start = DateTime.Now;
                 _syncTimer.Start();
@@ -197,6 +199,7 @@ namespace Autodesk.Mechatronics.CommonCtrls
 
         public void StopSyncTimer()
         {
+            _isSyncTimerPaused = false;
             if (IsSyncTimerRunning())
             {
                 _syncTimer.Stop();
@@ -293,17 +296,16 @@ namespace Autodesk.Mechatronics.CommonCtrls
             sw.Close();
         }
         /// <summary>
-        /// Exports the table through the ACE OLE DB provider as an Excel 8.0 workbook. One sheet is
-        /// named after the table (Sheet1 if unnamed), every column is typed MEMO, and every value
-        /// is inserted as a parameterized long Unicode string.
+        /// Exports the table as an Excel 97-2003 workbook, written by NPOI. One sheet is named after
+        /// the table (Sheet1 if unnamed): a row of column names, then one row of text cells for
+        /// each data row.
         /// </summary>
         public void SaveToXLS(DataTable dtDataTable, string strFilePath)
         {
             //Delete if File already Exists since it throws out error if an Empty File is Existing in the same path
             try
             {
-                // Removes an existing file first, because the provider fails on an empty file that
-                // already sits at the path.
+                // Removes an existing file first; one that cannot be removed ends the export here.
                 if (System.IO.File.Exists(strFilePath))
                     System.IO.File.Delete(strFilePath);
             }
@@ -314,109 +316,41 @@ namespace Autodesk.Mechatronics.CommonCtrls
                 throw ex;
             }
 
-            //OLEDB Connection String
-            string strConnectionString = string.Format("provider=Microsoft.ACE.OLEDB.12.0;Data Source='{0}';Extended Properties=Excel 8.0;", strFilePath);
-
             //Table with Sheet Name Sheet1 is Creatd
-            string strCreateQry = string.Format("Create Table {0} (", string.IsNullOrEmpty(dtDataTable.TableName) ? "Sheet1" : dtDataTable.TableName);
-
-            //Columns Header are added in the same order as that in the DataTable
-            string strColumnName = string.Empty;
-            // Builds "[A],[B],", and the trailing comma is trimmed in the insert statement. With
-            // zero columns, Remove(-1, 1) throws before any file is written.
-            dtDataTable.Columns.Cast<DataColumn>().ToList().ForEach(x => strColumnName += "[" + x.ColumnName + "],");
-
-            //Insert Statement Which will be used latter for DatTable Looping 
-            string strInsertQry = string.Format("Insert into {0} ({1}) Values (", string.IsNullOrEmpty(dtDataTable.TableName) ? "Sheet1" : dtDataTable.TableName, strColumnName.Remove(strColumnName.Length - 1, 1));
-
+            string strSheetName = string.IsNullOrEmpty(dtDataTable.TableName) ? "Sheet1" : dtDataTable.TableName;
 
             try
-            {  
-                // Only CREATE TABLE and the INSERTs run on this connection. Dispose closes it even
-                // if an insert fails.
-                using (System.Data.OleDb.OleDbConnection objConn = new System.Data.OleDb.OleDbConnection(strConnectionString))
+            {
+                HSSFWorkbook workbook = new HSSFWorkbook();
+                ISheet sheet = workbook.CreateSheet(strSheetName);
+
+                //Columns Header are added in the same order as that in the DataTable
+                IRow headerRow = sheet.CreateRow(0);
+                for (int i = 0; i < dtDataTable.Columns.Count; i++)
                 {
-                    //Create Command object with CREATE TABLE Query
-                    OleDbCommand objCmd = new OleDbCommand();
+                    headerRow.CreateCell(i).SetCellValue(dtDataTable.Columns[i].ColumnName);
+                }
 
-                    //Open Connection
-                    objConn.Open();
-
-                    objCmd.Connection = objConn;
-
-                    //Add each Column and its Properties
+                for (int rowIndex = 0; rowIndex < dtDataTable.Rows.Count; rowIndex++)
+                {
+                    IRow row = sheet.CreateRow(rowIndex + 1);
                     for (int i = 0; i < dtDataTable.Columns.Count; i++)
                     {
-                        // MEMO lets each cell hold long text rather than being capped at a short
-                        // text width.
-                        strCreateQry += "[" + dtDataTable.Columns[i] + "] MEMO";
-
-
-                        if (i < dtDataTable.Columns.Count - 1)
-                        {
-                            strCreateQry += ",";
-                        }
-
-                        if (i == dtDataTable.Columns.Count - 1)
-                        {
-                            strCreateQry += ")";
-                        }
-                    }
-
-                    //Execute Create Table Query
-                    objCmd.CommandText = strCreateQry;
-
-                    objCmd.ExecuteNonQuery();
-
-                    //Reset the Insert Query with Insert Statement and Execute Insert Query for each DataRow
-                    objCmd.CommandText = strInsertQry;
-                    // CommandText is rebuilt per row, with one "?" placeholder for each column.
-                    // OLE DB binds positional "?" markers in the order the parameters are added,
-                    // so the "@p" names only need to be unique.
-                    foreach (DataRow dr in dtDataTable.Rows)
-                    {
-                        // pass each value as a parameter
-                        objCmd.Parameters.Clear();
-                        // The loop runs over the row's ItemArray, but commas and the closing
-                        // parenthesis are keyed to the table's column count. These two counts are
-                        // equal for rows owned by the same DataTable.
-                        for (int i = 0; i < dr.ItemArray.Count(); i++)
-                        {
-                            string value = string.Empty;
-                            // DBNull is written as an empty string rather than a null parameter,
-                            // so every cell receives a value.
-                            if (!Convert.IsDBNull(dr.ItemArray[i]))
-                            {
-                                value = dr.ItemArray[i].ToString();
-                            }
-                            objCmd.CommandText += "?";
-                            objCmd.Parameters.Add("@p" + i, OleDbType.LongVarWChar).Value = value;
-
-                            if (i < dtDataTable.Columns.Count - 1)
-                            {
-                                objCmd.CommandText += ",";
-                            }
-
-                            if (i == dtDataTable.Columns.Count - 1)
-                            {
-                                objCmd.CommandText += ")";
-                            }
-                        }
-                        objCmd.ExecuteNonQuery();
-                        // Restores the prefix "Insert into T (cols) Values (" for the next row's
-                        // placeholders.
-                        objCmd.CommandText = strInsertQry;
+                        // DBNull is written as an empty string, so every cell receives a value.
+                        object value = dtDataTable.Rows[rowIndex][i];
+                        row.CreateCell(i).SetCellValue(Convert.IsDBNull(value) ? string.Empty : value.ToString());
                     }
                 }
-            }
-            catch (OleDbException OleDBEx)
-            {
-                // Errors are shown to the user and swallowed, so the caller still reports the
-                // export as finished.
-                System.Windows.MessageBox.Show(OleDBEx.Message, Autodesk.Mechatronics.CommonCtrls.Resources.StringResource.FileCannotCreate, MessageBoxButton.OK, MessageBoxImage.Error);
+
+                using (FileStream stream = new FileStream(strFilePath, FileMode.Create, FileAccess.Write))
+                {
+                    workbook.Write(stream);
+                }
             }
             catch (Exception genericEx)
             {
+                // Errors are shown to the user and swallowed, so the caller still reports the
+                // export as finished.
                 System.Windows.MessageBox.Show(genericEx.Message, Autodesk.Mechatronics.CommonCtrls.Resources.StringResource.FileCannotCreate, MessageBoxButton.OK, MessageBoxImage.Error);
             }
 
@@ -1024,7 +958,7 @@ namespace Autodesk.Mechatronics.CommonCtrls
                 // handling the surf. It is cleared only after the handler returns.
                 ObservableCollectionEx<ComponentDetail> details = compItem.GetComponentDetails();
 
-                if (details.Count != 0)
+                if (details != null && details.Count != 0)
                 {
                     SurfEventArgs args;
 
@@ -1107,7 +1041,9 @@ namespace Autodesk.Mechatronics.CommonCtrls
                     viewModel.IsInteractiveCommandRunning = false;
                 }
                 catch (System.Exception)
-                { }
+                {
+                    viewModel.IsInteractiveCommandRunning = false;
+                }
             }
         }
 
@@ -1394,17 +1330,16 @@ namespace Autodesk.Mechatronics.CommonCtrls
         /// <summary>
         /// The timer is stopped before syncing. If the canvas is busy the tick is retried after a
         /// full interval, but if the host merely refuses to begin, no retry happens until
-        /// StopSyncAnimation or the settings re-arm it.
+        /// StopSyncAnimation or the settings re-arm it. Like every other check, a missing
+        /// subscriber counts as "available".
         /// </summary>
         private void OnTimedEventForSync(object sender, EventArgs e)
         {
             StopSyncTimer();
 
-            if (OnCheckCanvasAvailable != null && OnCheckCanvasAvailable()) //returns false if canvas is currently occupied by some other command
+            if (OnCheckCanvasAvailable == null || OnCheckCanvasAvailable()) //returns false if canvas is currently occupied by some other command
             {
-                // OnCheckCanBeginSync is invoked without a null check. It must be subscribed
-                // whenever OnCheckCanvasAvailable is.
-                if (OnCheckCanBeginSync())
+                if (OnCheckCanBeginSync == null || OnCheckCanBeginSync())
                 {
                     viewModel_OnBeginSync(null, null);
                 }
@@ -2192,8 +2127,8 @@ namespace Autodesk.Mechatronics.CommonCtrls
         }
 
         /// <summary>
-        /// If the parameter is none of the three node kinds, this returns with
-        /// IsInteractiveCommandRunning still set, which blocks later interactive commands.
+        /// If the parameter is none of the three node kinds, nothing is raised and
+        /// IsInteractiveCommandRunning is cleared again.
         /// </summary>
         private void AceInsertConnector(object sender, ExecutedRoutedEventArgs e)
         {
@@ -2237,10 +2172,13 @@ namespace Autodesk.Mechatronics.CommonCtrls
                 args = new InsertConnectorEventArgs(false);
                 ComponentItem compItem = e.Parameter as ComponentItem;
                 if (compItem == null)
+                {
+                    viewModel.IsInteractiveCommandRunning = false;
                     return;
+                }
 
                 ObservableCollectionEx<ComponentDetail> details = compItem.GetComponentDetails();
-                if (details.Count != 0)
+                if (details != null && details.Count != 0)
                 {
                     args.Tag = details[0].Tag.Value.ToString();
                 }
@@ -2768,7 +2706,7 @@ namespace Autodesk.Mechatronics.CommonCtrls
         }
 
         /// <summary>
-        /// Right-click on a component cancels tree-assign mode. The sync timer is not resumed here.
+        /// Right-click on a component cancels tree-assign mode and resumes the paused sync timer.
         /// Clicking an already-selected item re-raises OnComponentSelected, because
         /// SelectedItemChanged does not fire in that case.
         /// </summary>
@@ -2790,6 +2728,7 @@ namespace Autodesk.Mechatronics.CommonCtrls
                 {
                     viewModel.IsAssigningToComponentTree = false;
                     viewModel.ItemAssignFrom = null;
+                    ResumeSyncTimer();
                 }
             }
             ComponentItem compItem = null;

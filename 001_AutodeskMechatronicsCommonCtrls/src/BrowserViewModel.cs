@@ -68,6 +68,7 @@ namespace Autodesk.Mechatronics.CommonCtrls
                 // Initialize the project Per-Project settings, the following function 
                 // should be called before LoadDesignData.
                 InitProjectSettings(__mtApp);
+                ConsolidateInstallationLocationFilter(__mtApp);
                 // Delay load
                 LoadDesignDataInternal(__mtApp);
                 // Settings must exist first, because LoadDesignDataInternal reads
@@ -93,6 +94,7 @@ namespace Autodesk.Mechatronics.CommonCtrls
             mtApp.OnProjectActivating += OnProjectActivating;
             mtApp.OnProjectActivated += OnProjectActivated;
             mtApp.OnProjectLinked += OnProjectLinked;
+            mtApp.OnProjectUnlinked += OnProjectUnlinked;
             mtApp.OnDesignSynchronized += OnDesignSynchronized;
         }
 
@@ -310,16 +312,17 @@ namespace Autodesk.Mechatronics.CommonCtrls
 
         /// <summary>
         /// Walks the fixed root, installation, location, component levels from last to first, so
-        /// the last matching component in tree order is selected. It starts at RootItem, not at
-        /// GetRootNode.
+        /// the last matching component in tree order is selected. It starts at GetRootNode, so in
+        /// the electrical product the installations under the project node are walked.
         /// </summary>
         public bool SelectById(UInt64 uId, bool bLocal)
         {
-            if (RootItem.Children.Count > 0)
+            BrowserTreeItemData rootNode = GetRootNode();
+            if (rootNode != null && rootNode.Children.Count > 0)
             {
-                for (int indexInsItem = RootItem.Children.Count - 1; indexInsItem >= 0; indexInsItem--)
+                for (int indexInsItem = rootNode.Children.Count - 1; indexInsItem >= 0; indexInsItem--)
                 {
-                    InstallationGroup insItem = RootItem.Children[indexInsItem] as InstallationGroup;
+                    InstallationGroup insItem = rootNode.Children[indexInsItem] as InstallationGroup;
                     if (insItem != null)
                     {
                         for (int indexLocItem = insItem.Children.Count - 1; indexLocItem >= 0; indexLocItem--)
@@ -335,8 +338,9 @@ namespace Autodesk.Mechatronics.CommonCtrls
                                         UInt64 uIdTemp = bLocal ? compItem.ElementId.LocalId.ToUInt64() : compItem.ElementId.PeerId.ToUInt64();
                                         if (uIdTemp == uId)
                                         {
-                                            // Both ancestors are expanded so that the newly
+                                            // Every ancestor is expanded so that the newly
                                             // selected item is visible.
+                                            rootNode.IsExpanded = true;
                                             insItem.IsExpanded = true;
                                             locItem.IsExpanded = true;
                                             compItem.IsSelected = true;
@@ -523,6 +527,7 @@ namespace Autodesk.Mechatronics.CommonCtrls
 
         private void OnProjectActivated(object sender, EventArgs e)
         {
+            sendOnBeginRefresh();
         }
         /// <summary>
         /// Loads stored per-project settings, or fresh defaults when none exist. A null application

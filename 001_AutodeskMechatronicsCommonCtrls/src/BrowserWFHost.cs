@@ -119,12 +119,12 @@ namespace Autodesk.Mechatronics.CommonCtrls
         /// <summary>
         /// The tag number comes first in the constructor, ahead of installation and location.
         /// </summary>
-        public SurfEventArgs(string tagNumber, string installation, string location, int surftype)
+        public SurfEventArgs(string tagNumber, string installation, string location, uint surftype)
         {
             Installation = installation;
             Location = location;
             TagNumber = tagNumber;
-            SurfType = surftype;
+            SurfType = (int)surftype;
         }
 
         public string TagNumber { get; private set; }

@@ -489,6 +489,11 @@ namespace Autodesk.Mechatronics.CommonCtrls
         /// </summary>
         private static int _tooltipMaxDiff = 3;
 
+        /// <summary>
+        /// Separates a terminal strip from the terminal number or accessory name in the tree.
+        /// </summary>
+        protected const string _colonMarker = ":";
+
         #endregion
     }
 }

@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using System.Runtime.Serialization;
-using Autodesk.Mechatronics.CommonData;
 
 namespace Autodesk.Mechatronics.CommonCtrls
 {

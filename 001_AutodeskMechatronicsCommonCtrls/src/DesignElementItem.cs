@@ -1,5 +1,4 @@
 using Autodesk.Mechatronics.Core;
-using Autodesk.Mechatronics.Theme.ControlsMgr;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,6 +1,5 @@
 using System;
 using Autodesk.Mechatronics.CommonCtrls.Resources;
-using Autodesk.Mechatronics.CommonData;
 using System.Windows.Media;
 
 namespace Autodesk.Mechatronics.CommonCtrls

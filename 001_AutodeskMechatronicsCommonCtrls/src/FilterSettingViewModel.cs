@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using Autodesk.Mechatronics.CommonCtrls.Resources;
-using Autodesk.Mechatronics.CommonData;
 
 namespace Autodesk.Mechatronics.CommonCtrls
 {

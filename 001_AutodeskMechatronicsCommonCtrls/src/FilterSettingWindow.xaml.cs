@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Autodesk.Mechatronics.Controls.Core;
 using System.Windows.Threading;
 using Autodesk.Mechatronics.CommonCtrls.Resources;
 

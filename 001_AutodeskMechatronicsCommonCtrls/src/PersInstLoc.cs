@@ -1,5 +1,4 @@
 using System.Runtime.Serialization;
-using Autodesk.Mechatronics.CommonData;
 
 namespace Autodesk.Mechatronics.CommonCtrls
 {

@@ -3,9 +3,7 @@ using System.Linq;
 using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows;
-using Autodesk.Mechatronics.CommonData;
 using Autodesk.Mechatronics.CommonCtrls.Resources;
-using Autodesk.Mechatronics.Controls.Core;
 using System.Windows.Controls;
 
 namespace Autodesk.Mechatronics.CommonCtrls

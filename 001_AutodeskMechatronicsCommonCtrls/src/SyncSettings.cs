@@ -1,4 +1,3 @@
-using Autodesk.Mechatronics.CommonData;
 using System.Windows;
 
 namespace Autodesk.Mechatronics.CommonCtrls

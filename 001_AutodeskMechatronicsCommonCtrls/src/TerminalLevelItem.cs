@@ -128,7 +128,7 @@ namespace Autodesk.Mechatronics.CommonCtrls
         // the local side.
         if (_elementId.IsLinked == true)
         {
-          var peerLevel = comp.PeerComponent.get_LevelAt(Index);
+          var peerLevel = comp.PeerComponent.get_LevelAt(PeerIndex);
           peerPinIdx1 = comp.PeerComponent.get_PinIndex(peerLevel.ExternalPin);
           peerPinIdx2 = comp.PeerComponent.get_PinIndex(peerLevel.InternalPin);
         }
