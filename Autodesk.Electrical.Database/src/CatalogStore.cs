@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Globalization;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Autodesk.Electrical.AceDataStore.Common;
 
 namespace Autodesk.Electrical.Database
