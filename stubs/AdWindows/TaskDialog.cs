@@ -151,10 +151,10 @@ namespace Autodesk.Windows
                 AutoSizeMode = AutoSizeMode.GrowAndShrink,
                 Padding = new Padding(12)
             };
-            FlowLayoutPanel layout = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, Dock = DockStyle.Fill };
+            FlowLayoutPanel layout = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, WrapContents = false, AutoSize = true, Dock = DockStyle.Fill };
             layout.Controls.Add(new Label { Text = MainInstruction, AutoSize = true, MaximumSize = new Size(420, 0), Font = new Font(form.Font.FontFamily, form.Font.Size * 1.3f, FontStyle.Bold) });
             layout.Controls.Add(new Label { Text = ContentText, AutoSize = true, MaximumSize = new Size(420, 0) });
-            FlowLayoutPanel buttons = new FlowLayoutPanel { AutoSize = true, Anchor = AnchorStyles.Right };
+            FlowLayoutPanel buttons = new FlowLayoutPanel { WrapContents = false, AutoSize = true, Anchor = AnchorStyles.Right };
             foreach (TaskDialogButton button in Buttons)
             {
                 Button control = new Button { Text = button.Text, AutoSize = true, Tag = button.Id };
