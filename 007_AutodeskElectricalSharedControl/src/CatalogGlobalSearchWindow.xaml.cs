@@ -9,8 +9,6 @@ using System.Windows.Interop;
 using System.Runtime.InteropServices;
 using System.Data;
 using Autodesk.Electrical.Database;
-using Autodesk.Electrical.Globalization;
-using Autodesk.Electrical.Localization;
 
 namespace Autodesk.Electrical.SharedControl
 {
@@ -148,7 +146,7 @@ namespace Autodesk.Electrical.SharedControl
 			// is local and is turned back into the global field name for the sort.
 			ICollectionView dataView = CollectionViewSource.GetDefaultView(gridSource.ItemsSource);
 			dataView.SortDescriptions.Clear();
-			string columnName = Autodesk.Electrical.Globalization.Util.getAttrGlobalName(colSetting.Name);
+			string columnName = Util.getAttrGlobalName(colSetting.Name);
 			dataView.SortDescriptions.Add(new SortDescription(columnName, ceDirection));
 
 			// The arrow is set by column index, so Index must already match the regenerated
@@ -197,7 +195,7 @@ namespace Autodesk.Electrical.SharedControl
 			for (int i = 0; i < colNums; i++)
 			{
 				//Replace header name from global to local
-				this.CurCategoryViewDataGrid.Columns[i].Header = Autodesk.Electrical.Globalization.Util.getAttrLocalName(this.CurCategoryViewDataGrid.Columns[i].Header as string);
+				this.CurCategoryViewDataGrid.Columns[i].Header = Util.getAttrLocalName(this.CurCategoryViewDataGrid.Columns[i].Header as string);
 				this.CurCategoryViewDataGrid.Columns[i].Visibility = Visibility.Visible;
 
 				ColumnSetting colSetting = null;

@@ -19,12 +19,6 @@ using System.Windows.Threading;
 using System.Windows.Xps.Packaging;
 using Autodesk.Electrical.ConfigUtil;
 using Autodesk.Electrical.Database;
-using Autodesk.Electrical.Filter;
-using Autodesk.Electrical.Log;
-using Autodesk.Electrical.SharedControl.Properties;
-using Autodesk.Electrical.SharedControl.Schedule;
-using Autodesk.Electrical.Util.Geometry;
-using Autodesk.Ace.Platform;
 using System.ComponentModel;
 
 namespace Autodesk.Electrical.SharedControl
@@ -36,7 +30,7 @@ namespace Autodesk.Electrical.SharedControl
     {
         public CatalogGrid(bool isThemed = false) {
             _isThemed = isThemed;
-            InitializeInternal();
+            InitializeInternal(null);
         }
 
         public CatalogGrid(CatalogGridEnv env, bool isThemed = false)
@@ -49,11 +43,6 @@ namespace Autodesk.Electrical.SharedControl
         {
             return _catalog_view_model.SaveConfigurations();
         }
-
-        public DataGrid GridView { get { return this.datagrid_catalog; } }
-
-        public string CurrentSearchString { get; set; }
-        public string CurCategory { get; set; }
 
         public void SetCatalogGridEnv(CatalogGridEnv cgEnv = null)
         {
@@ -253,12 +242,6 @@ namespace Autodesk.Electrical.SharedControl
         private bool _cellValidation = true;
         private string searchString = "";
         
-        #region properties
-        
-        public bool SearchSecDb { get; set; }
-
-        #endregion
-
         private bool        _doLookupEmptyAutoSearch;
 
         private bool _isRightClickRowHeader = false;        

@@ -20,8 +20,6 @@ using System.Windows.Threading;
 using Autodesk.Electrical.Database;
 using Autodesk.Electrical.ConfigUtil;
 using Autodesk.Electrical.SharedControl.Resources;
-using Autodesk.Electrical.CatalogBrowser.UIOverride;
-using Autodesk.Electrical.AceDataStore;
 using Autodesk.Electrical.AceDataStore.Common;
 using Application = System.Windows.Application;
 using ListBox = System.Windows.Controls.ListBox;
@@ -233,7 +231,7 @@ namespace Autodesk.Electrical.SharedControl
             }
 
             //If we're in favorite mode, we want to search only in favorite record, work like an isolation mode. 
-            _catalog_view_model.IsSearchSecDbAvailable = !_catalog_view_model.FavoriteMode && !string.IsNullOrEmpty(_catalog_view_model.GetDatabasePath());
+            _catalog_view_model.IsSearchSecDbAvailable = !_catalog_view_model.FavoriteMode && !string.IsNullOrEmpty(_catalog_view_model.GetDatabasePath(false));
             //Update the favorite button state
             _catalog_view_model.IsFavoriteModeEnabled = GetIsFavoriteModeEnabled(favTable);
         }
@@ -1045,7 +1043,7 @@ namespace Autodesk.Electrical.SharedControl
                     return false;
                 }
             }
-            else if (_catalog_view_model.MiscCatMode == AceConfiguration.MiscCategoryDisplayMode.Hide)
+            else if (_catalog_view_model.MiscCatMode == CatalogGridEnv.MiscCatMode.Augmented)
             {
                 if (catEntry.Key.ToUpperInvariant().Contains(CatalogGrid.kMiscCatStr))
                 {
@@ -1170,7 +1168,7 @@ namespace Autodesk.Electrical.SharedControl
                 return;
             }
 
-            if (!(this._catalog_view_model.PreSearch(this.DatabaseConnectionErrorPopup, false)))
+            if (!(this._catalog_view_model.PreSearch(DatabaseConnectionErrorPopup, false)))
             {
                 ClearCatalogCache();
             }

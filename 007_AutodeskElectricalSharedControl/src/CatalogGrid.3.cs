@@ -155,6 +155,7 @@ namespace Autodesk.Electrical.SharedControl
                 }
                 // The grid environment is rebuilt even when no mode string matched.
                 SetCatalogGridEnv(null);
+                sentEmail = _catalog_view_model.SaveDatabaseConfiguration();
             }
             return sentEmail;
         }
@@ -661,7 +662,7 @@ namespace Autodesk.Electrical.SharedControl
                         {
                             // On failure the store goes back to the path matching the view model's
                             // current setting.
-                            _catalog_view_model.CatalogStore.DbStore.ConnectionContext = _catalog_view_model.GetDatabasePath(_catalog_view_model.SearchSecDb);
+                            _catalog_view_model.CatalogStore.DbStore.ConnectionContext = _catalog_view_model.GetDatabasePath(!_catalog_view_model.SearchSecDb);
                         }
                         // The reverted value is published later, at context-idle priority, so that
                         // a binding still updating from this set picks up the old value

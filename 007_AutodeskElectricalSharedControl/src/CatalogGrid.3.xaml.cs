@@ -710,7 +710,7 @@ namespace Autodesk.Electrical.SharedControl
             catLkupData.FamilyName = _catalog_view_model.GenConfig.CurrentCategory;
 
             string query = string.Empty;
-            query = _catalog_view_model.getListDefSearchString(catLkupData, retrieveMfgFilter: true, searchOnlyOnCatLkupDef: true);
+            query = _catalog_view_model.getListDefSearchString(catLkupData, true, true);
 
             if (String.IsNullOrWhiteSpace(query))
                 query = string.Empty;

@@ -15,22 +15,12 @@ using System.Data;
 using System.Collections.Generic;
 using System.Windows.Interop;
 using System.Windows.Shapes;
-using Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.EditorInput;
-using Autodesk.Electrical.AecObjectsCommon;
 using Autodesk.Electrical.Database;
-using AceCatalogSupport;
 using Autodesk.Electrical.AceDataStore.Common;
-using Autodesk.Electrical.Schematic.CommonData;
 using Microsoft.Data.SqlClient;
-using Autodesk.Electrical.AceDataStore.Model;
-using Autodesk.Electrical.AceConfigUtil.Model;
 using Autodesk.Electrical.SharedControl.Resources;
-using ProductEnvironment = Autodesk.Electrical.AceConfigUtil.Model.ProductEnvironment;
 using System.Data.Common;
 using static Autodesk.Electrical.SharedControl.TaskDialogHost;
-using cb = Autodesk.Electrical.Schematic.CommonData.CommonBlockUtils;
 
 namespace Autodesk.Electrical.SharedControl
 {
@@ -527,7 +517,12 @@ namespace Autodesk.Electrical.SharedControl
             /// <summary>
             /// Use MFr/PN hints, which can be derived from the record and find footprint in sub folders. 
             /// </summary>
-            SubFoldersByCatalogInfo
+            SubFoldersByCatalogInfo,
+            /// <summary>
+            /// The hosts' names for the mode that looks in the root and then in the sub folders.
+            /// </summary>
+            AllFiles = SubFoldersByCatalogInfo,
+            SearchAll = SubFoldersByCatalogInfo
         }
         public enum MiscCatMode
         {
@@ -546,7 +541,11 @@ namespace Autodesk.Electrical.SharedControl
             /// <summary>
             /// Only miscellaneous components displayed
             /// </summary>
-            Exclusive = 2
+            Exclusive = 2,
+            /// <summary>
+            /// Miscellaneous components augment the regular categories, so MISC_CAT is hidden
+            /// </summary>
+            Augmented = Unused
         }
 
         #region Properties

@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using Autodesk.Electrical.Database;
-using Autodesk.Electrical.Utility;
-using Autodesk.Electrical.Localization;
 
 
 namespace Autodesk.Electrical.SharedControl

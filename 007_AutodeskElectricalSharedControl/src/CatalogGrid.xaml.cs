@@ -1,11 +1,6 @@
-using Autodesk.ADN.Toolkit.UI;
 using Autodesk.Electrical.AceDataStore.Common;
 using Autodesk.Electrical.ConfigUtil;
 using Autodesk.Electrical.Database;
-using Autodesk.Electrical.Licensing;
-using Autodesk.Electrical.Logger;
-using Autodesk.Electrical.Preferences;
-using Autodesk.Electrical.SharedControl.MBUConfig.Gui;
 using Autodesk.Electrical.SharedControl.Resources;
 using System;
 using System.Collections.Generic;
@@ -545,15 +540,15 @@ namespace Autodesk.Electrical.SharedControl
             Button button = Util.FindVisualChild<Button>(e.EditingElement);
 
             // Display indexes 7 and 8 are the linked drop-down columns; a typed value not yet in
-            // their shared list is appended so later edits offer it. Index 8 feeds the
-            // kAssemblyCode list, index 7 the kAssemblyList list.
+            // their shared list is appended so later edits offer it. Index 7 feeds the
+            // kAssemblyCode list, index 8 the kAssemblyList list.
             if (e.Column.DisplayIndex == 7 || e.Column.DisplayIndex == 8)
             {
                 TextBox textBox = Util.FindVisualChild<TextBox>(e.EditingElement);
                 if (textBox != null && !string.IsNullOrEmpty(textBox.Text))
                 {
                     List<string> newList = null;
-                    if (e.Column.DisplayIndex == 8)
+                    if (e.Column.DisplayIndex == 7)
                     {
                         newList = Resources[kAssemblyCode] as List<string>;
                     }

@@ -5,8 +5,6 @@ using System.Windows.Forms.Integration;
 using System.Windows.Media;
 using System.IO;
 using Autodesk.Electrical.Database;
-using Autodesk.Electrical.WPFCatalogGrid;
-using Autodesk.Electrical.WPFCatalogGrid.Model;
 using Autodesk.Windows.Themes;
 using AcePlatformMgd;
 

@@ -128,9 +128,8 @@ namespace Autodesk.Electrical.SharedControl
             set
             {
                 // This writes through CatalogEnvironment, so the environment must be set before
-                // CatalogData is assigned, or a null reference is thrown. Note that the
-                // _catalogData field is never assigned, so the getter keeps returning its initial
-                // value.
+                // CatalogData is assigned, or a null reference is thrown.
+                _catalogData = value;
                 this.CatalogEnvironment.CatalogLookupData = value;
                 populateCatalogLookup(value);
                 Notify("CatalogData");

@@ -61,8 +61,8 @@ namespace Autodesk.Electrical.SharedControl
         public ObservableCollection<RecentServer> RecentServers { get; set; }
 
         /// <summary>
-        /// Unlike the error flags, this setter notifies on every assignment, and it raises only
-        /// IsOKEnabled, not IsInventorMode itself.
+        /// Unlike the error flags, this setter notifies on every assignment, and it raises
+        /// IsOKEnabled as well.
         /// </summary>
         public bool IsInventorMode
         {
@@ -70,6 +70,7 @@ namespace Autodesk.Electrical.SharedControl
             set
             {
                 _isInventorMode = value;
+                Notify(nameof(IsInventorMode));
                 Notify(nameof(IsOKEnabled));
             }
         }
@@ -83,6 +84,7 @@ namespace Autodesk.Electrical.SharedControl
             set
             {
                 _dbMode = value;
+                Notify(nameof(DbMode));
                 Notify(nameof(IsOKEnabled));
             }
         }

@@ -7,7 +7,16 @@ namespace Autodesk.Electrical.SharedControl
     {
         BROWSER, // Catalog Browser
         LOOKUP,  // Catalog Selector
-        EMX // Electric Component Editor
+        EMX, // Electric Component Editor
+
+        // The hosts' other names for the same three modes.
+        acmFull = BROWSER,
+        Normal = BROWSER,
+        Default = BROWSER,
+        Standard = BROWSER,
+        SearchMode = BROWSER,
+        acmDialogOutput = LOOKUP,
+        ElectroMech = EMX
     }
 
     /// <summary>

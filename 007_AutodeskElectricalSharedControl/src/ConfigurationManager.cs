@@ -114,6 +114,12 @@ namespace Autodesk.Electrical.SharedControl
 
         protected PersistentObjectBase(){}
     }
+}
+
+// The callers reach the configuration store as ConfigUtil.ConfigurationManager.
+namespace Autodesk.Electrical.ConfigUtil
+{
+    using Autodesk.Electrical.SharedControl;
 
     /// <summary>
     /// Singleton keyed store of persistent objects. The "DbConfig" entry is saved to its own file
@@ -137,7 +143,40 @@ namespace Autodesk.Electrical.SharedControl
         }
 
         private Dictionary<string, PersistentObjectBase> _persist_obj_dic = new Dictionary<string, PersistentObjectBase>();
-        private ConfigurationManager(){}
+        private ConfigurationManager()
+        {
+            // Both files are read once, when the store is first used, so every caller starts from
+            // what the last session saved.
+            Load(OpenIsoStorage(StorageFileType.SharedControlConfiguration, false));
+            Load(OpenIsoStorage(StorageFileType.DatabaseConfiguration, false));
+        }
+
+        public bool SaveControlConfig()
+        {
+            return Save(OpenIsoStorage(StorageFileType.SharedControlConfiguration, true));
+        }
+
+        public bool SaveDatabaseConfig()
+        {
+            return SaveDatabaseConfiguration(OpenIsoStorage(StorageFileType.DatabaseConfiguration, true));
+        }
+
+        /// <summary>
+        /// A store that can't be opened gives null, which Load reads as nothing and Save reports as
+        /// false.
+        /// </summary>
+        private static Stream OpenIsoStorage(StorageFileType type, bool forWrite)
+        {
+            try
+            {
+                IsoStorageManager.Instance.storageFileType = type;
+                return forWrite ? IsoStorageManager.Instance.GetStreamForWrite() : IsoStorageManager.Instance.GetStreamForRead();
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
 
         public PersistentObjectBase this[string key]
         {

@@ -338,8 +338,8 @@ namespace Autodesk.Electrical.SharedControl
             // The trailing separator lets formatSymbolName strip the whole folder prefix without
             // leaving a leading separator. With family "F", manufacturer "M" and catalog "C" the
             // result is "F\M\C\" on Windows. A null field adds nothing to the path.
-            return new string(string.Empty + rowData.FamilyName + Path.DirectorySeparatorChar + rowData.Mfg + Path.DirectorySeparatorChar +
-                    rowData.CatalogNum + Path.DirectorySeparatorChar);
+            return string.Empty + rowData.FamilyName + Path.DirectorySeparatorChar + rowData.Mfg + Path.DirectorySeparatorChar +
+                    rowData.CatalogNum + Path.DirectorySeparatorChar;
         }
 
         /// <summary>

@@ -20,5 +20,20 @@ namespace Autodesk.Electrical.SharedControl
         public static extern int SetWindowLong(IntPtr hwnd, int index, int value);
         [DllImport("user32.dll")]
         public static extern int GetWindowLong(IntPtr hwnd, int index);
+
+        /// <summary>
+        /// Clears the two box bits and keeps every other style flag. Without a native handle yet
+        /// there is nothing to change.
+        /// </summary>
+        public static void HideMinimizeAndMaximizeButtons(this System.Windows.Window window)
+        {
+            IntPtr hwnd = new System.Windows.Interop.WindowInteropHelper(window).Handle;
+            if (hwnd == IntPtr.Zero)
+            {
+                return;
+            }
+            int style = GetWindowLong(hwnd, GWL_STYLE);
+            SetWindowLong(hwnd, GWL_STYLE, (int)(style & ~WS_MAXIMIZEBOX & ~WS_MINIMIZEBOX));
+        }
     }
 }

@@ -67,6 +67,14 @@ namespace Autodesk.Electrical.SharedControl
         {
             var dbConfigService = new DatabaseConfigurationService(DbConfig.DbMode);
             var serverLists = dbConfigService.GetAvailableSqlServerInstances();
+            // The servers found are offered in the list under the server box.
+            List<object> suggestions = new List<object>();
+            foreach (string server in serverLists ?? new List<string>())
+            {
+                suggestions.Add(new SuggestionItem(server, false));
+            }
+            list_suggestion.ItemsSource = suggestions;
+            history_list_popup.IsOpen = true;
         }
 
         private void GetSQLServerInstances(object sender, ExecutedRoutedEventArgs e)
@@ -127,6 +135,14 @@ namespace Autodesk.Electrical.SharedControl
                 return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// A password box can't be bound, so its text is copied into the SQL Server settings.
+        /// </summary>
+        private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            DbConfig.SQLServerConfig.AuthPassword = ((PasswordBox)sender).SecurePassword;
         }
 
         private void ConnectToSQLServer(object sender, ExecutedRoutedEventArgs e)
