@@ -508,12 +508,10 @@ namespace Autodesk.Electrical
 					}
 					dbinterface.LoadTable(tableName, dataset);
 					tbPage.GridView.DGV.DataError += new DataGridViewDataErrorEventHandler(dataGridView_DataError);
-					// Columns removed while the table is bound (ID, CODE) must meet no auto-sizing and no
-					// new-row placeholder, which Mono's grid fails on.
+					// The ID column is removed while the table is bound, which Mono's grid fails on
+					// while it auto-sizes columns.
 					tbPage.GridView.DGV.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
-					tbPage.GridView.DGV.AllowUserToAddRows = false;
 					tbPage.GridView.SetDataSource(dataset.Tables[tableName]);
-					tbPage.GridView.DGV.AllowUserToAddRows = true;
 					// Fixed-content tables can still be opened, but their cells and rows cannot be
 					// edited or deleted.
 					if(dbinterface.IsFixedContent(tableName))

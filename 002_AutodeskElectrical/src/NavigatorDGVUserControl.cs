@@ -153,11 +153,16 @@ namespace Autodesk.Electrical
         /// <param name="table">the source datatable the DataGridView will display</param>
         public void SetDataSource(DataTable table)
         {
+            // Mono's grid fails to rebind, and to remove a column while binding, once its new-row
+            // placeholder is there, so that row comes back only after binding.
+            bool addRows = dataGridView.AllowUserToAddRows;
+            dataGridView.AllowUserToAddRows = false;
             m_bindingSource.DataSource = table;
             // Navigator and grid share one BindingSource, so the navigator position and the grid's
             // current row follow each other.
             bindingNavigator.BindingSource = m_bindingSource;
             dataGridView.DataSource = m_bindingSource;
+            dataGridView.AllowUserToAddRows = addRows;
             // A null table leaves TableName at its previous value.
             if (table != null)
             {

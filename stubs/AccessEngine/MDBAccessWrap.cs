@@ -66,7 +66,8 @@ namespace AceMgdUtils
         /// </summary>
         public bool ExecuteSQL(string sql)
         {
-            if (conn == null)
+            // Access takes no empty column name, which SQLite would.
+            if (conn == null || Regex.IsMatch(sql, @"\bCOLUMN\s+\[\s*\]", RegexOptions.IgnoreCase))
                 return false;
             try
             {
