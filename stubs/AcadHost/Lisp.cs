@@ -74,35 +74,52 @@ namespace AcadHost
             {
                 foreach (Type type in LoadableTypes(assembly))
                 {
-                    try
+                    foreach (MethodInfo method in type.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance | BindingFlags.DeclaredOnly).Where(Loads))
                     {
-                        foreach (MethodInfo method in type.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+                        if (method.GetCustomAttributes<TAttribute>().Any(a => string.Equals(nameOf(a), name, StringComparison.OrdinalIgnoreCase)))
                         {
-                            if (method.GetCustomAttributes<TAttribute>().Any(a => string.Equals(nameOf(a), name, StringComparison.OrdinalIgnoreCase)))
-                            {
-                                return method;
-                            }
+                            return method;
                         }
-                    }
-                    catch (System.Exception e) when (e is TypeLoadException || e is FileNotFoundException)
-                    {
-                        // A type that needs an assembly missing here (e.g. WPF under Mono) holds
-                        // no command this host can run.
                     }
                 }
             }
             return null;
         }
 
+        /// <summary>
+        /// The types of the assembly that load here: a type or method built on an assembly missing
+        /// here (e.g. WPF under Mono) holds no command this host can run.
+        /// </summary>
         internal static IEnumerable<Type> LoadableTypes(Assembly assembly)
         {
+            Type[] types;
             try
             {
-                return assembly.GetTypes();
+                types = assembly.GetTypes();
             }
             catch (ReflectionTypeLoadException e)
             {
-                return e.Types.Where(t => t != null);
+                types = e.Types.Where(t => t != null).ToArray();
+            }
+            // Both calls load the type in full, fields and methods.
+            return types.Where(t => Loads(() => { typeof(IExtensionApplication).IsAssignableFrom(t); t.GetMethods(); }));
+        }
+
+        private static bool Loads(MethodInfo method)
+        {
+            return Loads(() => { method.GetCustomAttributes(); method.GetParameters(); });
+        }
+
+        private static bool Loads(Action load)
+        {
+            try
+            {
+                load();
+                return true;
+            }
+            catch (System.Exception e) when (e is TypeLoadException || e is FileNotFoundException)
+            {
+                return false;
             }
         }
 

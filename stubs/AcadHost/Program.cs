@@ -31,7 +31,7 @@ namespace AcadHost
             }
             catch (System.Exception e)
             {
-                Console.Error.WriteLine(e.GetType().Name + ": " + e.Message);
+                Console.Error.WriteLine(e);
                 return 1;
             }
         }
@@ -56,7 +56,15 @@ namespace AcadHost
                 .Select(t => (IExtensionApplication)Activator.CreateInstance(t)).ToArray();
             foreach (IExtensionApplication application in applications)
             {
-                application.Initialize();
+                // As the host does, a failing Initialize is reported and the plug-in stays loaded.
+                try
+                {
+                    application.Initialize();
+                }
+                catch (System.Exception e)
+                {
+                    Console.Error.WriteLine(application.GetType().FullName + ".Initialize failed: " + e);
+                }
             }
             try
             {
