@@ -79,14 +79,16 @@ namespace Autodesk.Electrical.SharedControl
 
     /// <summary>
     /// Settings of one grid column, bound two-way to the column so the user's layout is kept.
+    /// The values are held without WPF types, so the configuration also loads where only the
+    /// non-visual part of the library runs.
     /// </summary>
     public class ColumnSetting : ObservableObjectBase, ICloneable
     {
         private int _index;
         private string _name;
-        private Visibility _visibility = Visibility.Visible;
+        private int _visibility;
         private int _displayIndex;
-        private DataGridLength _width = new DataGridLength(0, DataGridLengthUnitType.Auto);
+        private object _width;
         private ListSortDirection? _sortDirection;
 
         public ColumnSetting() { }
@@ -95,7 +97,7 @@ namespace Autodesk.Electrical.SharedControl
         {
             _index = index;
             _name = column.Header == null ? null : column.Header.ToString();
-            _visibility = column.Visibility;
+            _visibility = (int)column.Visibility;
             _displayIndex = column.DisplayIndex < 0 ? index : column.DisplayIndex;
             _width = column.Width;
             _sortDirection = column.SortDirection;
@@ -103,9 +105,13 @@ namespace Autodesk.Electrical.SharedControl
 
         public int Index { get { return _index; } set { _index = value; Notify("Index"); } }
         public string Name { get { return _name; } set { _name = value; Notify("Name"); } }
-        public Visibility Visibility { get { return _visibility; } set { _visibility = value; Notify("Visibility"); } }
+        public Visibility Visibility { get { return (Visibility)_visibility; } set { _visibility = (int)value; Notify("Visibility"); } }
         public int DisplayIndex { get { return _displayIndex; } set { _displayIndex = value; Notify("DisplayIndex"); } }
-        public DataGridLength Width { get { return _width; } set { _width = value; Notify("Width"); } }
+        public DataGridLength Width
+        {
+            get { return _width is DataGridLength ? (DataGridLength)_width : new DataGridLength(0, DataGridLengthUnitType.Auto); }
+            set { _width = value; Notify("Width"); }
+        }
         public ListSortDirection? SortDirection { get { return _sortDirection; } set { _sortDirection = value; Notify("SortDirection"); } }
 
         /// <summary>
@@ -120,16 +126,14 @@ namespace Autodesk.Electrical.SharedControl
             };
         }
 
-        private static readonly DataGridLengthConverter WidthConverter = new DataGridLengthConverter();
-
         internal XElement ToXml()
         {
             return new XElement("Column",
                 new XAttribute("Index", _index),
                 new XAttribute("Name", _name ?? string.Empty),
-                new XAttribute("Visibility", _visibility),
+                new XAttribute("Visibility", Visibility),
                 new XAttribute("DisplayIndex", _displayIndex),
-                new XAttribute("Width", WidthConverter.ConvertToInvariantString(_width)),
+                new XAttribute("Width", new DataGridLengthConverter().ConvertToInvariantString(Width)),
                 new XAttribute("SortDirection", _sortDirection.HasValue ? _sortDirection.Value.ToString() : string.Empty));
         }
 
@@ -141,9 +145,9 @@ namespace Autodesk.Electrical.SharedControl
             if (int.TryParse((string)e.Attribute("DisplayIndex"), out number)) setting._displayIndex = number;
             setting._name = (string)e.Attribute("Name");
             Visibility visibility;
-            if (Enum.TryParse((string)e.Attribute("Visibility"), out visibility)) setting._visibility = visibility;
+            if (Enum.TryParse((string)e.Attribute("Visibility"), out visibility)) setting._visibility = (int)visibility;
             string width = (string)e.Attribute("Width");
-            if (!string.IsNullOrEmpty(width)) setting._width = (DataGridLength)WidthConverter.ConvertFromInvariantString(width);
+            if (!string.IsNullOrEmpty(width)) setting._width = (DataGridLength)new DataGridLengthConverter().ConvertFromInvariantString(width);
             ListSortDirection direction;
             if (Enum.TryParse((string)e.Attribute("SortDirection"), out direction)) setting._sortDirection = direction;
             return setting;

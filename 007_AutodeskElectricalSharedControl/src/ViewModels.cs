@@ -388,7 +388,7 @@ namespace Autodesk.Electrical.SharedControl
                 {
                     // Only the first entry of the raw data becomes the default row, so the order
                     // of the dictionary matters.
-                    var rowData = new EditCatalogSymRowData(index == 0, symNameDatas.Key as string, symNameDatas.Value as string);
+                    var rowData = new EditCatalogSymRowData(index == 0, symNameDatas.Key as string, symNameDatas.Value as string ?? string.Empty);
                     rowData.IsInventorMode = this.IsInventorMode;
                     result.Add(rowData);
                     index++;
