@@ -154,14 +154,15 @@ namespace Autodesk.Electrical
         public void SetDataSource(DataTable table)
         {
             // Mono's grid fails to rebind, and to remove a column while binding, once its new-row
-            // placeholder is there, so that row comes back only after binding.
+            // placeholder is there, so that row comes back only after binding. It also keeps its
+            // columns while its source stays the same, so a null table unbinds it.
             bool addRows = dataGridView.AllowUserToAddRows;
             dataGridView.AllowUserToAddRows = false;
             m_bindingSource.DataSource = table;
             // Navigator and grid share one BindingSource, so the navigator position and the grid's
             // current row follow each other.
             bindingNavigator.BindingSource = m_bindingSource;
-            dataGridView.DataSource = m_bindingSource;
+            dataGridView.DataSource = table == null ? null : m_bindingSource;
             dataGridView.AllowUserToAddRows = addRows;
             // A null table leaves TableName at its previous value.
             if (table != null)
@@ -531,9 +532,10 @@ namespace Autodesk.Electrical
                     //need compare because deleting new row will throw an exception
                     if (dr != dataGridView.Rows[dataGridView.Rows.Count - 1])
                     {
-                        // Rows.Remove does not raise UserDeletedRow, so the modified flag is set
-                        // here as well.
-                        dataGridView.Rows.Remove(dr);
+                        // Removing the bound item does not raise UserDeletedRow, so the modified
+                        // flag is set here as well. Mono's grid does not pass Rows.Remove on to the
+                        // bound table.
+                        m_bindingSource.Remove(dr.DataBoundItem);
                         modified = true;
                     }
                 }
