@@ -26,7 +26,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using Microsoft.Win32;
 using System.Security.Cryptography;
-using Autodesk.Electrical.Utilities;
 using AceMgdUtils;
 using AceSym = AceCommonWrapper.Symbology;
 using AceCmn = AceCommonWrapper.Common;

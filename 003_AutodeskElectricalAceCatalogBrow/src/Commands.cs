@@ -1,10 +1,7 @@
 using System;
 using Autodesk.AutoCAD.EditorInput;
-using Autodesk.Electrical.AceDbSchemaCtrl.Common;
-using Autodesk.Electrical.ApplicationServices;
 using Autodesk.Electrical.SharedControl;
 using Autodesk.Electrical.SharedControl.Common;
-using Autodesk.Electrical.Support;
 using Autodesk.Electrical.SharedControl.TreeView;
 using Exception = Autodesk.AutoCAD.Runtime.Exception;
 

@@ -15,7 +15,7 @@ namespace Autodesk.Electrical.AceCatalogBrowser
     {
         #region private fields
 
-        private Database m_database;
+        private Autodesk.AutoCAD.DatabaseServices.Database m_database;
         private Collection<ObjectId> m_dirtyEntityIds = new Collection<ObjectId>();
         #endregion
 
@@ -33,7 +33,7 @@ namespace Autodesk.Electrical.AceCatalogBrowser
         #endregion
 
         #region public methods
-        public void BeginMonitoring(Database db)
+        public void BeginMonitoring(Autodesk.AutoCAD.DatabaseServices.Database db)
         {
             // A second BeginMonitoring before EndMonitoring is ignored and keeps watching the
             // first database.

@@ -8,7 +8,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using dbg = Autodesk.AutoCAD.DatabaseServices;
 using acad = Autodesk.AutoCAD.ApplicationServices.Application;
 using Autodesk.AutoCAD.EditorInput;
-using Autodesk.AutoCAD.Windows;
 using Autodesk.AutoCAD.Geometry;
 
 using Autodesk.Electrical.SharedControl;

@@ -1,4 +1,5 @@
 using System;
+using Exception = System.Exception;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
@@ -489,7 +490,7 @@ namespace Autodesk.Electrical.AceCatalogBrowser
                     }
                 }
 
-                sqlAssignments.Replace("''", "NULL");
+                sqlAssignments = sqlAssignments.Replace("''", "NULL");
 
                 // get a query string
                 string sqlStr = queryBuilder.BuildUpdateQuery( catName, sqlAssignments, whereStr);
@@ -1088,11 +1089,11 @@ namespace Autodesk.Electrical.AceCatalogBrowser
                     string condVal = tVals[1].Value.ToString();
                     bool isCountVariable = false;
                     bool isAutoCount = false;
-                    if (tVals[2].TypeCode == (int)LispDataType.T )
+                    if (tVals[2].TypeCode == (int)LispDataType.T_atom)
                     {
                         isCountVariable = true;
                     }
-                    if (tVals[3].TypeCode == (int)LispDataType.T)
+                    if (tVals[3].TypeCode == (int)LispDataType.T_atom)
                     {
                         isAutoCount = true;
                     }

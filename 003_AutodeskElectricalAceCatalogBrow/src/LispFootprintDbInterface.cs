@@ -1,4 +1,5 @@
 using System;
+using Exception = System.Exception;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
@@ -548,9 +549,7 @@ namespace Autodesk.Electrical.AceCatalogBrowser
 						fieldValues += ",";
 				}
 
-				// The return value of Replace is discarded, so fieldValues is left unchanged by
-				// this line; an empty value has already been written as NULL in the loop above.
-				fieldValues.Replace("''", "NULL");
+				fieldValues = fieldValues.Replace("''", "NULL");
 
 				string modifyCmd = footprintQueryBuilder.BuildUpdateQuery(tableName, fieldValues, filterQuery);
 

@@ -277,7 +277,7 @@ namespace Autodesk.Electrical.AceCatalogBrowser
             }
 
             // Still no luck, so get the catalog path setting
-            if (!string.IsNullOrEmpty((fPintFile = getEnvValidFilePath("GBL_wd_user", "footprint_lookup.mdb"))))
+            if (!string.IsNullOrEmpty((fPintFile = getEnvValidFilePath("GBL_wd_usr", "footprint_lookup.mdb"))))
                 return (fPintFile);
             if (!string.IsNullOrEmpty((fPintFile = getEnvValidFilePath("GBL_wd_catalogs", "footprint_lookup.mdb"))))
                 return (fPintFile);
@@ -478,14 +478,14 @@ namespace Autodesk.Electrical.AceCatalogBrowser
                 int colCount = table.Columns.Count;
                 for (int i = 0; i < colCount; i++)
                 {
-                    switch (table.Columns[i].DataType.ToString())
+                    switch (dr[i] is DBNull ? "" : table.Columns[i].DataType.ToString())
                     {
                         case "System.Int32" :
                         case "System.UInt32" :
                         case "System.Int64"  :
                         case "System.UInt64" :
                             // This is an unboxing cast, so it only succeeds when the cell holds an
-                            // Int32. UInt32 and 64-bit cells, and DBNull, throw
+                            // Int32. UInt32 and 64-bit cells throw
                             // InvalidCastException. The same rule applies to the short and double
                             // casts below.
                             trueResult.Add(new TypedValue((short)RTLONG,(int)dr[i]));

@@ -164,7 +164,7 @@ namespace Autodesk.Electrical.Database
         protected override void Open()
         {
             if (!File.Exists(ConnectionContext))
-                throw new AceDataAccessException("The database file " + ConnectionContext + " does not exist.");
+                throw new AceDbSqlConnectionException("The database file " + ConnectionContext + " does not exist.", 0);
             if (!_engine.OpenDB(ConnectionContext))
                 throw new AceDataAccessException("The database file " + ConnectionContext + " cannot be opened: it is damaged or no database.");
         }

@@ -177,11 +177,11 @@ namespace Autodesk.Electrical.Database
             return "TOP (" + n.ToString(CultureInfo.InvariantCulture) + ")";
         }
 
-        /// <summary>A text literal; a Unicode one carries the N prefix.</summary>
+        /// <summary>A text literal; a Unicode one carries the N prefix, an empty one none ('', which the update callers turn into NULL).</summary>
         public override string GetQuotedValue(string value, bool isUnicode)
         {
             string quoted = base.GetQuotedValue(value, isUnicode);
-            return value != null && isUnicode ? "N" + quoted : quoted;
+            return !string.IsNullOrEmpty(value) && isUnicode ? "N" + quoted : quoted;
         }
 
         protected override string TextType(int size)

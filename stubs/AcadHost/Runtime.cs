@@ -92,8 +92,7 @@ namespace Autodesk.AutoCAD.Runtime
         ListEnd = 5017,
         DottedPair = 5018,
         Nil = 5019,
-        T_atom = 5021,
-        T = T_atom
+        T_atom = 5021
     }
 
     public enum LispReturnCode

@@ -115,7 +115,7 @@ namespace Tests.DataLayer
         public void MissingOrDamagedFileRaisesADataAccessError()
         {
             ICatalogStore missing = CatalogStoreFactory.Instance.CreateCatalogStore(DbStoreMode.Access, "/no/such/catalog.mdb");
-            Assert.Throws<AceDataAccessException>(() => missing.DbStore.connect());
+            Assert.Throws<AceDbSqlConnectionException>(() => missing.DbStore.connect());
 
             string damaged = System.IO.Path.GetTempFileName();
             System.IO.File.WriteAllText(damaged, "not a database, only text that is long enough to be read as a broken header");
