@@ -30,6 +30,7 @@ namespace Tests.AeDbEditor
         readonly List<string> _dialogs = new List<string>();
         readonly Dictionary<string, int> _answers = new Dictionary<string, int>();
         readonly Queue<Action<Form>> _forms = new Queue<Action<Form>>();
+        readonly List<Control> _closed = new List<Control>();
         readonly Timer _timer = new Timer { Interval = 50 };
         EditorForm _form;
 
@@ -66,12 +67,15 @@ namespace Tests.AeDbEditor
             _timer.Start();
             _form = new EditorForm();
             _form.Show();
+            // Closed tabs are not disposed by the form; Mono's finalizers fail on them at exit.
+            Tabs.ControlRemoved += (s, e) => _closed.Add(e.Control);
         }
 
         public void Dispose()
         {
             _timer.Dispose();
             _form.Dispose();
+            _closed.ForEach(c => c.Dispose());
             Autodesk.Windows.TaskDialog.PresetAnswer = null;
             Environment.SetEnvironmentVariable("ACE_STANDARDS_DB", null);
             File.Delete(_path);
