@@ -30,6 +30,10 @@ namespace Autodesk.Electrical.AceCatalogBrowser
             new TaskDialogAceHost();
             new FileDialogAceHost();
             new AssociateSymbolAceHost();
+
+            // The project is active when the add-in loads: the lookup, associate and validate
+            // functions find its catalog and footprint databases through the shared grid model.
+            PaletteHost.ApplyActiveProjectSettings();
         }
 
         public void Terminate()
