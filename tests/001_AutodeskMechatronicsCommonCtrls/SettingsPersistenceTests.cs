@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Windows;
 using Autodesk.Mechatronics.CommonCtrls;
+using Autodesk.Mechatronics.CommonCtrls.Resources;
 using Xunit;
 
 namespace Tests.MechatronicsCommonCtrls
@@ -33,6 +35,26 @@ namespace Tests.MechatronicsCommonCtrls
             Assert.Equal("L2", loaded.InstallationLocations[1].Location);
             Assert.True(loaded.InstallationLocations[0].IsChecked);
             Assert.False(loaded.InstallationLocations[1].IsChecked);
+        }
+
+        [Fact]
+        public void CrossProjectSettingsAreSavedAndLoadedWithTheColumnLayout()
+        {
+            // Each run flips the stored values, so a value left by an earlier run proves nothing.
+            CrossProjectSettings saved = new BrowserSettings().CrossProjectSettings;
+            Visibility toggled = saved.WireColumnSettings[2].Visibility == Visibility.Visible ? Visibility.Collapsed : Visibility.Visible;
+            saved.WireColumnSettings[2].Visibility = toggled;
+            saved.IsDetailTabVisible = !saved.IsDetailTabVisible;
+            using (Stream stream = StorageManager.Instance.GetCrossProjectStreamForWrite())
+            {
+                saved.SaveTo(stream);
+            }
+
+            CrossProjectSettings loaded = new BrowserSettings().CrossProjectSettings;
+            Assert.Equal(toggled, loaded.WireColumnSettings[2].Visibility);
+            Assert.Equal(saved.IsDetailTabVisible, loaded.IsDetailTabVisible);
+            // Column names are not stored: they come back from the defaults.
+            Assert.Equal(StringResource.FromInstallationColumn, loaded.WireColumnSettings[2].Name);
         }
 
         [Fact]
