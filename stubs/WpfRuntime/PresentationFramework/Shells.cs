@@ -26,10 +26,6 @@ namespace System.Windows.Controls
     {
     }
 
-    public class UserControl : ContentControl
-    {
-    }
-
     public class ItemsControl : Control
     {
     }
@@ -67,10 +63,6 @@ namespace System.Windows.Controls
     }
 
     public class Button : Primitives.ButtonBase
-    {
-    }
-
-    public abstract class ValidationRule
     {
     }
 }
