@@ -16,6 +16,15 @@ using Xunit;
 namespace Tests.CatalogBrowser
 {
     /// <summary>
+    /// The tests of the store factory, the grid model and the add-in share their single instances
+    /// and the registered dialog host, which other tests set too: they run alone.
+    /// </summary>
+    [CollectionDefinition("CatalogStoreFactory", DisableParallelization = true)]
+    public class CatalogStoreFactoryCollection
+    {
+    }
+
+    /// <summary>
     /// The catalog browser's LISP functions as the host calls them: the add-in is loaded
     /// (Initialize), each function takes a ResultBuffer and gives one back, on databases made here.
     /// Every task dialog is answered Yes (1001) and recorded.
