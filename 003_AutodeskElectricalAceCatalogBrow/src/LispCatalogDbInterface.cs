@@ -490,7 +490,8 @@ namespace Autodesk.Electrical.AceCatalogBrowser
                     }
                 }
 
-                sqlAssignments = sqlAssignments.Replace("''", "NULL");
+                // Only an empty value becomes NULL; a quote doubled inside a value stays.
+                sqlAssignments = System.Text.RegularExpressions.Regex.Replace(sqlAssignments, "= ''(?=,|$)", "= NULL");
 
                 // get a query string
                 string sqlStr = queryBuilder.BuildUpdateQuery( catName, sqlAssignments, whereStr);

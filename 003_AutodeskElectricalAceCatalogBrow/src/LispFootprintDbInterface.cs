@@ -549,7 +549,8 @@ namespace Autodesk.Electrical.AceCatalogBrowser
 						fieldValues += ",";
 				}
 
-				fieldValues = fieldValues.Replace("''", "NULL");
+				// Only an empty value becomes NULL; a quote doubled inside a value stays.
+				fieldValues = System.Text.RegularExpressions.Regex.Replace(fieldValues, "= ''(?=,|$)", "= NULL");
 
 				string modifyCmd = footprintQueryBuilder.BuildUpdateQuery(tableName, fieldValues, filterQuery);
 

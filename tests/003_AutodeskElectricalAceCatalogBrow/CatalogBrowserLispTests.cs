@@ -143,9 +143,9 @@ namespace Tests.CatalogBrowser
             // A row whose number is NULL still comes back, with an empty value.
             Assert.Equal("( ( CR-48 \"\" ) )", Lisp("AECatSelect", _catalog, "SELECT CATALOG, POWER FROM CR WHERE CATALOG = 'CR-48'"));
 
-            // An empty value is written as NULL.
-            Assert.Equal("T", Lisp("AECatModifyRecords", _catalog, "CR", "CATALOG = 'CR-48'", '(', '(', "TYPE", "", ')', '(', "STYLE", "48VDC", ')', ')'));
-            Assert.Equal("( ( 48VDC 1 ) )", Lisp("AECatSelect", _catalog, "SELECT STYLE, TYPE IS NULL FROM CR WHERE CATALOG = 'CR-48'"));
+            // An empty value is written as NULL; a quote inside a value stays.
+            Assert.Equal("T", Lisp("AECatModifyRecords", _catalog, "CR", "CATALOG = 'CR-48'", '(', '(', "TYPE", "", ')', '(', "STYLE", "48V'DC", ')', ')'));
+            Assert.Equal("( ( 48V'DC 1 ) )", Lisp("AECatSelect", _catalog, "SELECT STYLE, TYPE IS NULL FROM CR WHERE CATALOG = 'CR-48'"));
 
             Assert.Equal("T", Lisp("AECatCommand", _catalog, "UPDATE CR SET COIL = '48VDC' WHERE CATALOG = 'CR-48'"));
             Assert.Equal("T", Lisp("AECatDeleteRecords", _catalog, "CR", "COIL = '48VDC'"));
