@@ -642,8 +642,8 @@ namespace Autodesk.Electrical
             tbox.BringToFront();
             tbox.Focus();
             tbox.BackColor = this.BackColor;
-            // The rename is committed only on LostFocus; Enter simply hides the box, which takes
-            // focus from it and triggers the same path.
+            // The rename is committed only on LostFocus; Enter hides the box and gives the focus
+            // back to the grid, which triggers the same path.
             tbox.LostFocus += new EventHandler(renameTextBox_LoseFocus);
             tbox.KeyDown += new KeyEventHandler(renameText_KeyDown);
         }
@@ -659,6 +659,8 @@ namespace Autodesk.Electrical
             {
                 TextBox tb = (TextBox)sender;
                 tb.Visible = false;
+                // Mono takes no focus from a box it hides.
+                dataGridView.Focus();
             }
         }
 
@@ -685,10 +687,10 @@ namespace Autodesk.Electrical
             AfterEditColumnName(this, args);
 
             // The host sets Cancel to refuse the name; the header is changed only after the
-            // handler has returned.
+            // handler has returned, by index, as a renamed data column leaves no column selected.
             if (!(args.Cancel))
             {
-                dataGridView.SelectedColumns[0].HeaderText = newName;
+                dataGridView.Columns[index].HeaderText = newName;
             }
         }
 

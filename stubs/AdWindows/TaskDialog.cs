@@ -135,7 +135,9 @@ namespace Autodesk.Windows
 
         /// <summary>
         /// A form with the title, the main instruction, the content and one button per template
-        /// button; closing it without a button gives 2 (cancel).
+        /// button, right-aligned below the texts; closing it without a button gives 2 (cancel).
+        /// The form is laid out by measure, as Mono's automatic sizing leaves no room for texts
+        /// that wrap and cuts the buttons off.
         /// </summary>
         private Form BuildForm()
         {
@@ -146,23 +148,36 @@ namespace Autodesk.Windows
                 FormBorderStyle = FormBorderStyle.FixedDialog,
                 MinimizeBox = false,
                 MaximizeBox = false,
-                StartPosition = FormStartPosition.CenterParent,
-                AutoSize = true,
-                AutoSizeMode = AutoSizeMode.GrowAndShrink,
-                Padding = new Padding(12)
+                StartPosition = FormStartPosition.CenterParent
             };
-            FlowLayoutPanel layout = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, WrapContents = false, AutoSize = true, Dock = DockStyle.Fill };
-            layout.Controls.Add(new Label { Text = MainInstruction, AutoSize = true, MaximumSize = new Size(420, 0), Font = new Font(form.Font.FontFamily, form.Font.Size * 1.3f, FontStyle.Bold) });
-            layout.Controls.Add(new Label { Text = ContentText, AutoSize = true, MaximumSize = new Size(420, 0) });
-            FlowLayoutPanel buttons = new FlowLayoutPanel { WrapContents = false, AutoSize = true, Anchor = AnchorStyles.Right };
+            int width = 0, y = 12;
+            Font bold = new Font(form.Font.FontFamily, form.Font.Size * 1.3f, FontStyle.Bold);
+            foreach (Label label in new[] { new Label { Text = MainInstruction, Font = bold }, new Label { Text = ContentText, Font = form.Font } })
+            {
+                label.Size = TextRenderer.MeasureText(label.Text, label.Font, new Size(420, 0), TextFormatFlags.WordBreak) + new Size(4, 2);
+                label.Location = new Point(12, y);
+                form.Controls.Add(label);
+                width = Math.Max(width, label.Width);
+                y += label.Height + 6;
+            }
+            List<Button> buttons = new List<Button>();
             foreach (TaskDialogButton button in Buttons)
             {
-                Button control = new Button { Text = button.Text, AutoSize = true, Tag = button.Id };
+                Button control = new Button { Text = button.Text, Tag = button.Id };
+                control.Size = new Size(Math.Max(75, TextRenderer.MeasureText(button.Text, form.Font).Width + 20), 25);
                 control.Click += (sender, e) => { form.Tag = ((Control)sender).Tag; form.Close(); };
-                buttons.Controls.Add(control);
+                buttons.Add(control);
             }
-            layout.Controls.Add(buttons);
-            form.Controls.Add(layout);
+            width = Math.Max(width, buttons.Sum(b => b.Width + 6));
+            int x = 12 + width;
+            for (int i = buttons.Count - 1; i >= 0; i--)
+            {
+                x -= buttons[i].Width;
+                buttons[i].Location = new Point(x, y + 6);
+                x -= 6;
+            }
+            form.Controls.AddRange(buttons.ToArray());
+            form.ClientSize = new Size(width + 24, y + 6 + 25 + 12);
             return form;
         }
     }
