@@ -15,6 +15,7 @@ namespace Autodesk.Electrical
 		private bool hasConfirmed;
 		private object oldVal;
 		private System.Data.DataRowView added;
+		private static readonly bool onMono = Type.GetType("Mono.Runtime") != null;
 
 		public CustomDataGridView()
 		{
@@ -68,7 +69,7 @@ namespace Autodesk.Electrical
 			base.OnMouseClick(e);
 			// Mono's grid raises no row header click.
 			HitTestInfo hit = HitTest(e.X, e.Y);
-			if (hit.Type == DataGridViewHitTestType.RowHeader)
+			if (onMono && hit.Type == DataGridViewHitTestType.RowHeader)
 				OnRowHeaderMouseClick(new DataGridViewCellMouseEventArgs(-1, hit.RowIndex, e.X, e.Y, e));
 		}
 
@@ -100,7 +101,7 @@ namespace Autodesk.Electrical
 		/// </summary>
 		protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
 		{
-			if (DataSource == null)
+			if (!onMono || DataSource == null)
 			{
 				base.OnUserAddedRow(e);
 				return;

@@ -217,6 +217,38 @@ namespace Tests.AeDbEditor
             Assert.Empty(_forms);
         }
 
+        /// <summary>Enters the grid's new row through the row menu, as a click on it does.</summary>
+        static void EnterNewRow(DataGridView dgv)
+        {
+            Call(Navigator(dgv), "addNewRecordToolStripMenuItem_Click", null, EventArgs.Empty);
+            Application.DoEvents();
+        }
+
+        /// <summary>Moves to another row, as a click on it does, and lets the grid settle.</summary>
+        static void Leave(DataGridView dgv)
+        {
+            dgv.CurrentCell = dgv.Rows[0].Cells[0];
+            Application.DoEvents();
+        }
+
+        [Fact]
+        public void ARowTypedIntoTheNewRowIsAddedOnSave()
+        {
+            DataGridView dgv = Open(Amp);
+            EnterNewRow(dgv);
+            Leave(dgv);
+            EnterNewRow(dgv);
+            dgv.BeginEdit(true);
+            dgv.EditingControl.Text = "10";
+            dgv.EndEdit();
+            Leave(dgv);
+            Assert.Equal(4, dgv.Rows.Count);
+            Save(1001);
+            DataTable stored = Stored(Amp);
+            Assert.Equal(3, stored.Rows.Count);
+            Assert.Equal(new object[] { "10", DBNull.Value, DBNull.Value }, stored.Rows[2].ItemArray.Skip(1));
+        }
+
         [Fact]
         public void SaveWritesTheCurrentTableOrAllOrNothing()
         {
@@ -330,6 +362,37 @@ namespace Tests.AeDbEditor
             Answer("newColName_tbox", " ", "dataType_cbox", "0");
             Call(Navigator(dgv), "insertColumnToolStripMenuItem_Click", null, EventArgs.Empty);
             Assert.Equal(new[] { "AceDBEditor.ColNameExist", "AceDBEditor.OperationFailed" }, _dialogs);
+            Assert.Equal(new[] { "ID", "TYPE", "V115", "DEFAULT" }, Names(Stored(Calc).Columns.Cast<object>()));
+        }
+
+        /// <summary>Types a name into the box over the selected column's header and presses Enter.</summary>
+        static void Rename(DataGridView dgv, string column, string name)
+        {
+            SelectColumns(dgv, column);
+            Call(Navigator(dgv), "renameColumnToolStripMenuItem_Click", null, EventArgs.Empty);
+            TextBox box = Navigator(dgv).Controls.OfType<TextBox>().Single();
+            box.Text = name;
+            Call(Navigator(dgv), "renameText_KeyDown", box, new KeyEventArgs(Keys.Return));
+            Application.DoEvents();
+        }
+
+        [Fact]
+        public void RenamesAColumnInTheDatabaseAndTheGrid()
+        {
+            DataGridView dgv = Open(Calc);
+            Rename(dgv, "V115", "V120");
+            Assert.Equal("V120", dgv.Columns[1].HeaderText);
+            Assert.Equal(new[] { "ID", "TYPE", "V120", "DEFAULT" }, Names(Stored(Calc).Columns.Cast<object>()));
+        }
+
+        [Fact]
+        public void RenamingAColumnRefusesAnEmptyOrTakenName()
+        {
+            DataGridView dgv = Open(Calc);
+            Rename(dgv, "V115", "type");
+            Rename(dgv, "V115", " ");
+            Assert.Equal(new[] { "AceDBEditor.ColNameExist", "AceDBEditor.ColNameExist" }, _dialogs);
+            Assert.Equal("V115", dgv.Columns[1].HeaderText);
             Assert.Equal(new[] { "ID", "TYPE", "V115", "DEFAULT" }, Names(Stored(Calc).Columns.Cast<object>()));
         }
 
