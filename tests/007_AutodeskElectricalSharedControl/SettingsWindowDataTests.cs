@@ -11,7 +11,7 @@ namespace Tests.SharedControl
     public class SettingsWindowDataTests
     {
         [Fact]
-        public void AccessModeNeedsAPrimaryDatabaseOnlyInInventorMode()
+        public void AccessModeNeedsAPrimaryDatabaseOnlyInTheMechanicalPeersMode()
         {
             var data = new CatalogSettingsWindowData { DbMode = DbStoreMode.Access };
             Assert.True(data.IsOKEnabled);
