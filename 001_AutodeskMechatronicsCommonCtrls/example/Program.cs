@@ -37,15 +37,21 @@ namespace BrowserExample
             });
 
             ApplicationMgr.Instance.IsAceHost = true;
-            ApplicationMgr.Instance.ActiveApplication = new Application("Example", "{6F1D2C3B-0000-4000-8000-000000000001}")
+            Application app = new Application("Example", "{6F1D2C3B-0000-4000-8000-000000000001}")
             {
                 CurrentDesign = design,
                 IsLinked = true,
             };
+            ApplicationMgr.Instance.ActiveApplication = app;
 
             Form form = new Form { Text = "Location View", Width = 900, Height = 500 };
             BrowserWFHost host = new BrowserWFHost { Dock = DockStyle.Fill };
             host.Browser.OnComponentSelected += (s, e) => Console.WriteLine("Selected " + e.LocalId + "/" + e.PeerId);
+            // The host's part: sync through the engine, and reload the design (re-setting the active
+            // application) after a refresh or an unlink.
+            host.Browser.OnSync += (s, e) => { app.SynchronizeDesign(); host.Browser.StopSyncAnimation(); };
+            host.Browser.OnLocalRefresh += (s, e) => { ApplicationMgr.Instance.ActiveApplication = app; host.Browser.StopRefreshAnimation(); };
+            host.Browser.OnComponentUnlinked += (s, e) => ApplicationMgr.Instance.ActiveApplication = app;
             form.Controls.Add(host);
             form.FormClosing += (s, e) => host.Browser.Save();
             System.Windows.Forms.Application.Run(form);

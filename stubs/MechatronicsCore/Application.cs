@@ -84,6 +84,19 @@ namespace Autodesk.Mechatronics.Core
             return true;
         }
 
+        /// <summary>
+        /// Stands for the engine's exchange with the peer project: stamps the design's sync time
+        /// and raises OnDesignSynchronized, which the browser waits for after its OnSync.
+        /// </summary>
+        public void SynchronizeDesign()
+        {
+            if (CurrentDesign != null)
+                CurrentDesign.LastSynchronizedTime = DateTime.UtcNow.Ticks;
+            EventHandler handler = OnDesignSynchronized;
+            if (handler != null)
+                handler(this, EventArgs.Empty);
+        }
+
         public event EventHandler OnDesignLoaded;
         public event EventHandler OnDesignUnloaded;
         public event EventHandler OnProjectActivating;

@@ -4,7 +4,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class StringResource {
+    public class StringResource {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -15,7 +15,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         }
         
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager ResourceManager {
+        public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
                     global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Autodesk.Mechatronics.CommonCtrls.Resources.StringResource", typeof(StringResource).Assembly);
@@ -26,7 +26,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         }
         
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Globalization.CultureInfo Culture {
+        public static global::System.Globalization.CultureInfo Culture {
             get {
                 return resourceCulture;
             }
@@ -38,7 +38,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Tag.
         /// </summary>
-        internal static string TagColumn {
+        public static string TagColumn {
             get {
                 return ResourceManager.GetString("TagColumn", resourceCulture);
             }
@@ -47,7 +47,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Manufacturer.
         /// </summary>
-        internal static string ManufacturerColumn {
+        public static string ManufacturerColumn {
             get {
                 return ResourceManager.GetString("ManufacturerColumn", resourceCulture);
             }
@@ -56,7 +56,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Catalog.
         /// </summary>
-        internal static string CatalogNoColumn {
+        public static string CatalogNoColumn {
             get {
                 return ResourceManager.GetString("CatalogNoColumn", resourceCulture);
             }
@@ -65,7 +65,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Description 1.
         /// </summary>
-        internal static string Description1Column {
+        public static string Description1Column {
             get {
                 return ResourceManager.GetString("Description1Column", resourceCulture);
             }
@@ -74,7 +74,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Terminal Strip.
         /// </summary>
-        internal static string TerminalStripColumn {
+        public static string TerminalStripColumn {
             get {
                 return ResourceManager.GetString("TerminalStripColumn", resourceCulture);
             }
@@ -83,7 +83,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Item.
         /// </summary>
-        internal static string ItemNoColumn {
+        public static string ItemNoColumn {
             get {
                 return ResourceManager.GetString("ItemNoColumn", resourceCulture);
             }
@@ -92,7 +92,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Assembly.
         /// </summary>
-        internal static string AssemblyCodeColumn {
+        public static string AssemblyCodeColumn {
             get {
                 return ResourceManager.GetString("AssemblyCodeColumn", resourceCulture);
             }
@@ -101,7 +101,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Category.
         /// </summary>
-        internal static string CategoryColumn {
+        public static string CategoryColumn {
             get {
                 return ResourceManager.GetString("CategoryColumn", resourceCulture);
             }
@@ -110,7 +110,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Rating 1.
         /// </summary>
-        internal static string Rating1Column {
+        public static string Rating1Column {
             get {
                 return ResourceManager.GetString("Rating1Column", resourceCulture);
             }
@@ -119,7 +119,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Rating 2.
         /// </summary>
-        internal static string Rating2Column {
+        public static string Rating2Column {
             get {
                 return ResourceManager.GetString("Rating2Column", resourceCulture);
             }
@@ -128,7 +128,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Terminal.
         /// </summary>
-        internal static string TerminalNoColumn {
+        public static string TerminalNoColumn {
             get {
                 return ResourceManager.GetString("TerminalNoColumn", resourceCulture);
             }
@@ -137,7 +137,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Description 2.
         /// </summary>
-        internal static string Description2Column {
+        public static string Description2Column {
             get {
                 return ResourceManager.GetString("Description2Column", resourceCulture);
             }
@@ -146,7 +146,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Description 3.
         /// </summary>
-        internal static string Description3Column {
+        public static string Description3Column {
             get {
                 return ResourceManager.GetString("Description3Column", resourceCulture);
             }
@@ -155,7 +155,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Installation.
         /// </summary>
-        internal static string InstallationColumn {
+        public static string InstallationColumn {
             get {
                 return ResourceManager.GetString("InstallationColumn", resourceCulture);
             }
@@ -164,7 +164,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Location.
         /// </summary>
-        internal static string LocationColumn {
+        public static string LocationColumn {
             get {
                 return ResourceManager.GetString("LocationColumn", resourceCulture);
             }
@@ -173,7 +173,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Wire Number.
         /// </summary>
-        internal static string WireNoColumn {
+        public static string WireNoColumn {
             get {
                 return ResourceManager.GetString("WireNoColumn", resourceCulture);
             }
@@ -182,7 +182,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Wire ID.
         /// </summary>
-        internal static string WireIdColumn {
+        public static string WireIdColumn {
             get {
                 return ResourceManager.GetString("WireIdColumn", resourceCulture);
             }
@@ -191,7 +191,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to From Installation.
         /// </summary>
-        internal static string FromInstallationColumn {
+        public static string FromInstallationColumn {
             get {
                 return ResourceManager.GetString("FromInstallationColumn", resourceCulture);
             }
@@ -200,7 +200,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to From Location.
         /// </summary>
-        internal static string FromLocationColumn {
+        public static string FromLocationColumn {
             get {
                 return ResourceManager.GetString("FromLocationColumn", resourceCulture);
             }
@@ -209,7 +209,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to From Component.
         /// </summary>
-        internal static string FromComponentColumn {
+        public static string FromComponentColumn {
             get {
                 return ResourceManager.GetString("FromComponentColumn", resourceCulture);
             }
@@ -218,7 +218,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to From Pin.
         /// </summary>
-        internal static string FromPinColumn {
+        public static string FromPinColumn {
             get {
                 return ResourceManager.GetString("FromPinColumn", resourceCulture);
             }
@@ -227,7 +227,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to To Installation.
         /// </summary>
-        internal static string ToInstallationColumn {
+        public static string ToInstallationColumn {
             get {
                 return ResourceManager.GetString("ToInstallationColumn", resourceCulture);
             }
@@ -236,7 +236,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to To Location.
         /// </summary>
-        internal static string ToLocationColumn {
+        public static string ToLocationColumn {
             get {
                 return ResourceManager.GetString("ToLocationColumn", resourceCulture);
             }
@@ -245,7 +245,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to To Component.
         /// </summary>
-        internal static string ToComponentColumn {
+        public static string ToComponentColumn {
             get {
                 return ResourceManager.GetString("ToComponentColumn", resourceCulture);
             }
@@ -254,7 +254,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to To Pin.
         /// </summary>
-        internal static string ToPinColumn {
+        public static string ToPinColumn {
             get {
                 return ResourceManager.GetString("ToPinColumn", resourceCulture);
             }
@@ -263,7 +263,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Cable Installation.
         /// </summary>
-        internal static string CableInstallationColumn {
+        public static string CableInstallationColumn {
             get {
                 return ResourceManager.GetString("CableInstallationColumn", resourceCulture);
             }
@@ -272,7 +272,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Cable Location.
         /// </summary>
-        internal static string CableLocationColumn {
+        public static string CableLocationColumn {
             get {
                 return ResourceManager.GetString("CableLocationColumn", resourceCulture);
             }
@@ -281,7 +281,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Wire Type.
         /// </summary>
-        internal static string TypeColumn {
+        public static string TypeColumn {
             get {
                 return ResourceManager.GetString("TypeColumn", resourceCulture);
             }
@@ -290,7 +290,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Color.
         /// </summary>
-        internal static string ColorColumn {
+        public static string ColorColumn {
             get {
                 return ResourceManager.GetString("ColorColumn", resourceCulture);
             }
@@ -299,7 +299,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Gauge.
         /// </summary>
-        internal static string GaugeColumn {
+        public static string GaugeColumn {
             get {
                 return ResourceManager.GetString("GaugeColumn", resourceCulture);
             }
@@ -308,7 +308,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Cable.
         /// </summary>
-        internal static string CableColumn {
+        public static string CableColumn {
             get {
                 return ResourceManager.GetString("CableColumn", resourceCulture);
             }
@@ -317,7 +317,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Length.
         /// </summary>
-        internal static string LengthColumn {
+        public static string LengthColumn {
             get {
                 return ResourceManager.GetString("LengthColumn", resourceCulture);
             }
@@ -326,7 +326,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to {0}{1}: {2}....
         /// </summary>
-        internal static string ComponentTTFormat {
+        public static string ComponentTTFormat {
             get {
                 return ResourceManager.GetString("ComponentTTFormat", resourceCulture);
             }
@@ -335,7 +335,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to {0}: {1}.
         /// </summary>
-        internal static string ModifiedComponentTT_HeaderFormat {
+        public static string ModifiedComponentTT_HeaderFormat {
             get {
                 return ResourceManager.GetString("ModifiedComponentTT_HeaderFormat", resourceCulture);
             }
@@ -344,7 +344,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to {0} (electrical): {1}.
         /// </summary>
-        internal static string ModifiedComponentTT_DiffAceFormat {
+        public static string ModifiedComponentTT_DiffAceFormat {
             get {
                 return ResourceManager.GetString("ModifiedComponentTT_DiffAceFormat", resourceCulture);
             }
@@ -353,7 +353,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to {0} (mechanical): {1}.
         /// </summary>
-        internal static string ModifiedComponentTT_DiffInvFormat {
+        public static string ModifiedComponentTT_DiffInvFormat {
             get {
                 return ResourceManager.GetString("ModifiedComponentTT_DiffInvFormat", resourceCulture);
             }
@@ -362,7 +362,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to More differences are listed in Component Details..
         /// </summary>
-        internal static string ModifiedComponentTT_More {
+        public static string ModifiedComponentTT_More {
             get {
                 return ResourceManager.GetString("ModifiedComponentTT_More", resourceCulture);
             }
@@ -371,7 +371,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Rating 1: .
         /// </summary>
-        internal static string CompRating1 {
+        public static string CompRating1 {
             get {
                 return ResourceManager.GetString("CompRating1", resourceCulture);
             }
@@ -380,7 +380,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Rating 2: .
         /// </summary>
-        internal static string CompRating2 {
+        public static string CompRating2 {
             get {
                 return ResourceManager.GetString("CompRating2", resourceCulture);
             }
@@ -389,7 +389,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Component tag.
         /// </summary>
-        internal static string GenericComponentTag {
+        public static string GenericComponentTag {
             get {
                 return ResourceManager.GetString("GenericComponentTag", resourceCulture);
             }
@@ -398,7 +398,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Terminal strip and number.
         /// </summary>
-        internal static string TerminalTagStrip {
+        public static string TerminalTagStrip {
             get {
                 return ResourceManager.GetString("TerminalTagStrip", resourceCulture);
             }
@@ -407,7 +407,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to no terminal strip.
         /// </summary>
-        internal static string BlankTagStripTermDesc {
+        public static string BlankTagStripTermDesc {
             get {
                 return ResourceManager.GetString("BlankTagStripTermDesc", resourceCulture);
             }
@@ -416,7 +416,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Pin {0}.
         /// </summary>
-        internal static string PinNodeLabel {
+        public static string PinNodeLabel {
             get {
                 return ResourceManager.GetString("PinNodeLabel", resourceCulture);
             }
@@ -425,7 +425,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Pin: {0}.
         /// </summary>
-        internal static string PinNumberTTFormat {
+        public static string PinNumberTTFormat {
             get {
                 return ResourceManager.GetString("PinNumberTTFormat", resourceCulture);
             }
@@ -434,7 +434,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Terminal: {0}....
         /// </summary>
-        internal static string TerminalLevelTTFormat {
+        public static string TerminalLevelTTFormat {
             get {
                 return ResourceManager.GetString("TerminalLevelTTFormat", resourceCulture);
             }
@@ -443,7 +443,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Linked.
         /// </summary>
-        internal static string LinkedComps {
+        public static string LinkedComps {
             get {
                 return ResourceManager.GetString("LinkedComps", resourceCulture);
             }
@@ -452,7 +452,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Linked with differences.
         /// </summary>
-        internal static string LinkedWithDiffComps {
+        public static string LinkedWithDiffComps {
             get {
                 return ResourceManager.GetString("LinkedWithDiffComps", resourceCulture);
             }
@@ -461,7 +461,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Last synchronized:.
         /// </summary>
-        internal static string StatusMsgTimeStampPrefix {
+        public static string StatusMsgTimeStampPrefix {
             get {
                 return ResourceManager.GetString("StatusMsgTimeStampPrefix", resourceCulture);
             }
@@ -470,7 +470,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to The link file cannot be read..
         /// </summary>
-        internal static string StatusMsgLinkFileError {
+        public static string StatusMsgLinkFileError {
             get {
                 return ResourceManager.GetString("StatusMsgLinkFileError", resourceCulture);
             }
@@ -479,7 +479,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Loading data....
         /// </summary>
-        internal static string StatusMsgLoadingData {
+        public static string StatusMsgLoadingData {
             get {
                 return ResourceManager.GetString("StatusMsgLoadingData", resourceCulture);
             }
@@ -488,7 +488,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Synchronizing....
         /// </summary>
-        internal static string StatusMsgSyncingData {
+        public static string StatusMsgSyncingData {
             get {
                 return ResourceManager.GetString("StatusMsgSyncingData", resourceCulture);
             }
@@ -497,7 +497,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Excel 97-2003 Workbook (*.xls)|*.xls|CSV (Comma delimited) (*.csv)|*.csv.
         /// </summary>
-        internal static string XlsCsvFilterString {
+        public static string XlsCsvFilterString {
             get {
                 return ResourceManager.GetString("XlsCsvFilterString", resourceCulture);
             }
@@ -506,7 +506,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to The file cannot be created.
         /// </summary>
-        internal static string FileCannotCreate {
+        public static string FileCannotCreate {
             get {
                 return ResourceManager.GetString("FileCannotCreate", resourceCulture);
             }
@@ -515,7 +515,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to This file format is not supported..
         /// </summary>
-        internal static string FileFormatNotSupported {
+        public static string FileFormatNotSupported {
             get {
                 return ResourceManager.GetString("FileFormatNotSupported", resourceCulture);
             }
@@ -524,7 +524,7 @@ namespace Autodesk.Mechatronics.CommonCtrls.Resources {
         /// <summary>
         ///   Looks up a localized string similar to State.
         /// </summary>
-        internal static string compStateCol {
+        public static string compStateCol {
             get {
                 return ResourceManager.GetString("compStateCol", resourceCulture);
             }
