@@ -302,7 +302,10 @@ namespace Autodesk.Electrical
 							tableTree.Nodes.Remove(tableTree.Nodes[nodename]);
 						TableTabPage tabPage = tableTab.getTab(wrapString(tablename));
 						if(tabPage != null)
+						{
 							tableTab.TabPages.Remove(tabPage);
+							tabPage.Dispose();
+						}
 					}
 				}
 				catch(Exception)
@@ -582,6 +585,7 @@ namespace Autodesk.Electrical
 						dataset.Tables.Remove(tableName);
 						tempPage.GridView.Modified=false;
 						tableTab.TabPages.Remove(tempPage);
+						tempPage.Dispose();
 					}
 					catch(Exception)
 					{
@@ -599,6 +603,7 @@ namespace Autodesk.Electrical
 					tempPage.GridView.Modified=false;
 					dataset.Tables.Remove(tableName);
 					tableTab.TabPages.Remove(tempPage);
+					tempPage.Dispose();
 				}
 				else
 				{
@@ -610,6 +615,7 @@ namespace Autodesk.Electrical
 				dataset.Tables[tableName].Dispose();
 				dataset.Tables.Remove(tableName);
 				tableTab.TabPages.Remove(tempPage);
+				tempPage.Dispose();
 			}
 		}
 

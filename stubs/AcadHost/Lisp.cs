@@ -17,13 +17,15 @@ namespace AcadHost
     {
         /// <summary>
         /// The electrical product's LISP routines that the plug-ins call. The standards database
-        /// file comes from the environment variable ACE_STANDARDS_DB (nil when unset); the others
-        /// answer nil, which lets the calling code go on.
+        /// file comes from the environment variable ACE_STANDARDS_DB (nil when unset); the catalog
+        /// lookup dialog answers the user's pick from ACE_CATALOG_LOOKUP_ANSWER, written as a LISP
+        /// list such as ("AB" "800T-A1A") (nil when unset); the others answer nil, which lets the
+        /// calling code go on.
         /// </summary>
         private static readonly Dictionary<string, Func<ResultBuffer>> s_routines = new Dictionary<string, Func<ResultBuffer>>(StringComparer.OrdinalIgnoreCase)
         {
             { "c:ace_cb_figure_mccdb_fnam", () => ToBuffer(Environment.GetEnvironmentVariable("ACE_STANDARDS_DB")) },
-            { "c:ace_cb_catalog_lookup", () => ToBuffer(null) },
+            { "c:ace_cb_catalog_lookup", () => string.IsNullOrEmpty(Environment.GetEnvironmentVariable("ACE_CATALOG_LOOKUP_ANSWER")) ? ToBuffer(null) : Read(Environment.GetEnvironmentVariable("ACE_CATALOG_LOOKUP_ANSWER")) },
             { "c:AEICONMENU", () => ToBuffer(null) },
             { "do_use_dlg", () => ToBuffer(null) },
             { "wd_pins_luk4_pinlist", () => ToBuffer(null) },

@@ -30,7 +30,6 @@ namespace Tests.AeDbEditor
         readonly List<string> _dialogs = new List<string>();
         readonly Dictionary<string, int> _answers = new Dictionary<string, int>();
         readonly Queue<Action<Form>> _forms = new Queue<Action<Form>>();
-        readonly List<Control> _closed = new List<Control>();
         readonly Timer _timer = new Timer { Interval = 50 };
         EditorForm _form;
 
@@ -67,17 +66,15 @@ namespace Tests.AeDbEditor
             _timer.Start();
             _form = new EditorForm();
             _form.Show();
-            // Closed tabs are not disposed by the form; Mono's finalizers fail on them at exit.
-            Tabs.ControlRemoved += (s, e) => _closed.Add(e.Control);
         }
 
         public void Dispose()
         {
             _timer.Dispose();
             _form.Dispose();
-            _closed.ForEach(c => c.Dispose());
             Autodesk.Windows.TaskDialog.PresetAnswer = null;
             Environment.SetEnvironmentVariable("ACE_STANDARDS_DB", null);
+            Environment.SetEnvironmentVariable("ACE_CATALOG_LOOKUP_ANSWER", null);
             File.Delete(_path);
         }
 
@@ -210,11 +207,16 @@ namespace Tests.AeDbEditor
         [Fact]
         public void EditingADefaultCellLooksUpTheCatalog()
         {
+            Environment.SetEnvironmentVariable("ACE_CATALOG_LOOKUP_ANSWER", "(\"AB\" \"800T-A1A\")");
             DataGridView dgv = Open(Calc);
             _forms.Enqueue(dialog => { Assert.IsType<LookUpSelection>(dialog); Call(dialog, "ok_btn_Click", null, EventArgs.Empty); });
             dgv.CurrentCell = dgv.Rows[0].Cells["DEFAULT"];
             Assert.False(dgv.BeginEdit(true));
             Assert.Empty(_forms);
+            Assert.Equal("WDBLKNAM=CB;MFG=AB;CAT=800T-A1A", dgv.CurrentCell.Value);
+            ((BindingSource)dgv.DataSource).EndEdit();
+            Save(1001);
+            Assert.Equal("WDBLKNAM=CB;MFG=AB;CAT=800T-A1A", Stored(Calc).Rows[0]["DEFAULT"]);
         }
 
         /// <summary>Enters the grid's new row through the row menu, as a click on it does.</summary>
