@@ -66,13 +66,25 @@ namespace Autodesk.Electrical.SharedControl
         private void BrowserSQLServerPath(object sender, ExecutedRoutedEventArgs e)
         {
             var dbConfigService = new DatabaseConfigurationService(DbConfig.DbMode);
-            var serverLists = dbConfigService.GetAvailableSqlServerInstances();
-            // The servers found are offered in the list under the server box.
+            IEnumerable<string> serverLists;
+            try
+            {
+                serverLists = dbConfigService.GetAvailableSqlServerInstances();
+            }
+            catch (Exception exp)
+            {
+                CatalogGrid.DatabaseConnectionErrorPopup(exp, this, AceDbType.SQLServer);
+                return;
+            }
+            // The servers found are offered in the list under the server box, shown by their text
+            // (the history's ServerPath member does not apply to them).
             List<object> suggestions = new List<object>();
             foreach (string server in serverLists ?? new List<string>())
             {
                 suggestions.Add(new SuggestionItem(server, false));
             }
+            list_suggestion.DisplayMemberPath = string.Empty;
+            list_suggestion.SelectedValuePath = string.Empty;
             list_suggestion.ItemsSource = suggestions;
             history_list_popup.IsOpen = true;
         }
