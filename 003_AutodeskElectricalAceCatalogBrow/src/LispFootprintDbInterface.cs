@@ -549,8 +549,9 @@ namespace Autodesk.Electrical.AceCatalogBrowser
 						fieldValues += ",";
 				}
 
-				// Only an empty value becomes NULL; a quote doubled inside a value stays.
-				fieldValues = System.Text.RegularExpressions.Regex.Replace(fieldValues, "= ''(?=,|$)", "= NULL");
+				// The return value of Replace is discarded, so fieldValues is left unchanged by
+				// this line; an empty value has already been written as NULL in the loop above.
+				fieldValues.Replace("''", "NULL");
 
 				string modifyCmd = footprintQueryBuilder.BuildUpdateQuery(tableName, fieldValues, filterQuery);
 

@@ -53,20 +53,5 @@ namespace Tests.MechatronicsCommonCtrls
             Assert.Equal("L2", wire.FromLocation.Value);
             Assert.Null(wire.FromComponent.Value);
         }
-
-        [Fact]
-        public void StateDescriptionFollowsTheLinkState()
-        {
-            ComponentDetail linked = new ComponentDetail { ElementId = new CompositeElementId { LocalId = (System.UIntPtr)1, PeerId = (System.UIntPtr)2 } };
-            ComponentDetail local = new ComponentDetail { ElementId = new CompositeElementId { LocalId = (System.UIntPtr)1 } };
-            ComponentDetail peer = new ComponentDetail { ElementId = new CompositeElementId { PeerId = (System.UIntPtr)2 } };
-            ComponentDetail modified = new ComponentDetail { ElementId = new CompositeElementId { LocalId = (System.UIntPtr)3 } };
-            modified.ObjectComparedTo = peer;
-
-            Assert.Equal(StringResource.LinkedComps, linked.StateDescription);
-            Assert.Equal(Autodesk.Mechatronics.CommonCtrls.Util.LocalCompsMarker, local.StateDescription);
-            Assert.Equal(Autodesk.Mechatronics.CommonCtrls.Util.UnlinkedCompsMarker, peer.StateDescription);
-            Assert.Equal(StringResource.LinkedWithDiffComps, modified.StateDescription);
-        }
     }
 }

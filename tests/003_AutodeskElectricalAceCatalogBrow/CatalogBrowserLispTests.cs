@@ -153,6 +153,7 @@ namespace Tests.CatalogBrowser
 
             Assert.Equal("T", Lisp("AECatCreateNewTable", _catalog, "NEWCAT"));
             Assert.Equal("( CR MISC_CAT NEWCAT PB TRMS )", Lisp("AECatGetTableNames", _catalog));
+            Assert.StartsWith("( ( ( CATALOG S 60 ) ( MANUFACTURER S 60 )", Lisp("AECatGetFieldSpecs", _catalog, "NEWCAT"));
             Assert.Equal("T", Lisp("AECatDeleteCat", _catalog, "NEWCAT"));
             Assert.Equal("T", Lisp("AECatOpenDb", _catalog));
             Assert.Equal("T", Lisp("AECatClearCache", _catalog));

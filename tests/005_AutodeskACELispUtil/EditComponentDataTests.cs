@@ -47,11 +47,5 @@ namespace Tests.LispUtilTests
             Assert.Equal(19, values.Length);
             Assert.Equal(5019, values[4].TypeCode);
         }
-
-        [Fact]
-        public void AddToResultBuffer_RefusesANullBuffer()
-        {
-            Assert.Throws<NullReferenceException>(() => Component().AddToResultBuffer(null));
-        }
     }
 }

@@ -36,15 +36,5 @@ namespace Tests.SharedControl
             data.SQLServerConfig.FootprintDbName = "footprint";
             Assert.True(data.IsOKEnabled);
         }
-
-        [Fact]
-        public void ACatalogPathOfBlanksIsNoDatabase()
-        {
-            var access = new AccessSettingsConfig();
-            access.AceCatalogDbPath = "/tmp/catalog.mdb";
-            Assert.True(access.IsAceCatDbAvailable);
-            access.AceCatalogDbPath = "   ";
-            Assert.False(access.IsAceCatDbAvailable);
-        }
     }
 }

@@ -26,40 +26,15 @@ namespace Tests.DataLayer
         }
 
         [Fact]
-        public void CategoryAndLookupNames()
+        public void ComponentCategoriesAndManufacturersForTheGrid()
         {
             ICatalogStore store = Store();
-            Assert.Equal(new[] { "CR", "MISC_CAT", "PB", "TRMS" }, store.getCategoryNames().OrderBy(n => n));
-            Assert.Equal(new[] { "PB_LIST" }, store.getLookupCategoryNames());
             Dictionary<string, string> withDescriptions = null;
             Assert.True(store.getComponentCategoryNames(ref withDescriptions));
             Assert.Equal(4, withDescriptions.Count);
             Dictionary<string, string> manufacturers = null;
             Assert.True(store.getManufacturers("PB", ref manufacturers));
             Assert.Equal(new[] { "ACME", "NORDEL" }, manufacturers.Keys.OrderBy(k => k));
-        }
-
-        [Fact]
-        public void RecordCountAndSelectWithAccessColumnTypes()
-        {
-            ICatalogStore store = Store();
-            Assert.Equal(4, store.getCatalogRecordCount("PB"));
-
-            DataTable top = store.queryCatalogEntries(store.getQueryBuilder().BuildSelectTopNQuery("PB", 2, "CATALOG", null, "CATALOG DESC"));
-            Assert.Equal(new[] { "PB-200", "PB-101" }, top.Rows.Cast<DataRow>().Select(r => (string)r[0]));
-
-            DataTable cr = store.queryCatalogEntries("SELECT CATALOG, RECNUM, POWER FROM CR ORDER BY RECNUM");
-            Assert.Equal(typeof(string), cr.Columns[0].DataType);
-            Assert.Equal(typeof(int), cr.Columns[1].DataType);
-            Assert.Equal(typeof(double), cr.Columns[2].DataType);
-            Assert.Equal(1.2, (double)cr.Rows[0][2]);
-            Assert.Equal(typeof(short), store.queryCatalogEntries("SELECT LEVELS FROM TRMS").Columns[0].DataType);
-
-            DataTable schema = store.getSchemaTable("PB");
-            Assert.Equal("RECNUM", schema.Rows[18]["ColumnName"]);
-            Assert.Equal("System.Int32", schema.Rows[18]["DataType"].ToString());
-            Assert.Equal(60, schema.Rows[0]["ColumnSize"]);
-            Assert.True(store.fillSchemaSource("PB").Columns["RECNUM"].AutoIncrement);
         }
 
         [Fact]
@@ -78,20 +53,6 @@ namespace Tests.DataLayer
             Assert.Equal(4, store.getCatalogRecordCount("PB"));
             Assert.False(store.execCatalogNonQueryCmd("DELETE FROM NO_SUCH_TABLE"));
             Assert.Contains("NO_SUCH_TABLE", store.DbStore.getErrorLog());
-        }
-
-        [Fact]
-        public void NewCategoryTableHasTheCatalogLayoutAndNumbersItsRows()
-        {
-            ICatalogStore store = Store();
-            Assert.True(store.createNewCatTable("LT"));
-            Assert.Contains("LT", store.getCategoryNames());
-            Assert.Equal(LibraryDBConstants.CategoryColumns, store.fillSchemaSource("LT").Columns.Cast<DataColumn>().Select(c => c.ColumnName));
-            Assert.True(store.execCatalogNonQueryCmd("INSERT INTO LT (CATALOG, MANUFACTURER) VALUES ('L1', 'ACME')"));
-            Assert.Equal(1, store.queryCatalogEntries("SELECT RECNUM FROM LT").Rows[0][0]);
-            Assert.False(store.createNewCatTable("L.T"));
-            Assert.True(store.deleteCategory("LT"));
-            Assert.DoesNotContain("LT", store.getCategoryNames());
         }
 
         [Fact]

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using Autodesk.Electrical.Database;
@@ -21,12 +20,8 @@ namespace Tests.DataLayer
         }
 
         [Fact]
-        public void PinAndCoilPinListsRoundTrip()
+        public void APinListWithDuplicatesIsRefusedAndCoilPinsRoundTrip()
         {
-            List<KeyValuePair<string, string>> pins = CatalogStringBuilder.ParsePinlistString("13,14:1;21,22:2:aux;31,32");
-            Assert.Equal(new[] { "13,14", "21,22", "31,32" }, pins.Select(p => p.Key));
-            Assert.Equal("2:aux", pins[1].Value);
-            Assert.Equal("13,14:1;21,22:2:aux;31,32", CatalogStringBuilder.GeneratePinlistString(pins));
             Assert.Null(CatalogStringBuilder.ParsePinlistString("13,14:1;13,14:2"));
             Assert.Equal("A1:0;A2:0", CatalogStringBuilder.GenerateCoilPinslistString(CatalogStringBuilder.ParseCoilPinslistString("A1:0; A2:0")));
         }

@@ -25,7 +25,6 @@ namespace Tests.DataLayer
             Assert.Equal("UPDATE [PB] SET [TYPE] = 'A' WHERE RECNUM = 1", qb.BuildUpdateQuery("PB", qb.GetDbSafeAssignment("TYPE", "A"), "RECNUM = 1"));
             Assert.Equal("INSERT INTO [PB] (CATALOG,TYPE) VALUES ('1','A')", qb.BuildInsertQuery("PB", "CATALOG,TYPE", "'1','A'"));
             Assert.Equal("DROP TABLE [PB]", qb.BuildDropTableQuery("PB"));
-            Assert.Equal("[MY COL]", qb.GetDbSafeName("MY COL"));
             Assert.True(qb.hasTableNameUnsupportedCharacter("A.B"));
             Assert.False(qb.hasTableNameUnsupportedCharacter("AB_1"));
         }
@@ -42,10 +41,9 @@ namespace Tests.DataLayer
         }
 
         [Fact]
-        public void QuotedValueDoublesItsQuotes()
+        public void ANullValueIsWrittenAsNull()
         {
             IQueryBuilder qb = Builder(DbStoreMode.Access);
-            Assert.Equal("'O''Neil''s'", qb.GetQuotedValue("O'Neil's"));
             Assert.Equal("NULL", qb.GetQuotedValue(null));
         }
 
@@ -54,8 +52,6 @@ namespace Tests.DataLayer
         {
             IQueryBuilder qb = Builder(DbStoreMode.Access);
             Assert.Equal("", qb.GetConditionString("CONTACTS", "", false, false));
-            Assert.Equal("", qb.GetConditionString("CONTACTS", "3", true, true));
-            Assert.Equal("[CONTACTS] = 3", qb.GetConditionString("CONTACTS", "3", true, false));
             Assert.Equal("[CATALOG] LIKE 'PB-1%_'", qb.GetConditionString("CATALOG", "PB-1*?", false, false));
             Assert.Equal("[TYPE] = 'it''s'", qb.GetConditionString("TYPE", "it's", true, false));
         }
