@@ -25,7 +25,7 @@ namespace AcadHost
         private static readonly Dictionary<string, Func<ResultBuffer>> s_routines = new Dictionary<string, Func<ResultBuffer>>(StringComparer.OrdinalIgnoreCase)
         {
             { "c:ace_cb_figure_mccdb_fnam", () => ToBuffer(Environment.GetEnvironmentVariable("ACE_STANDARDS_DB")) },
-            { "c:ace_cb_catalog_lookup", () => string.IsNullOrEmpty(Environment.GetEnvironmentVariable("ACE_CATALOG_LOOKUP_ANSWER")) ? ToBuffer(null) : Read(Environment.GetEnvironmentVariable("ACE_CATALOG_LOOKUP_ANSWER")) },
+            { "c:ace_cb_catalog_lookup", () => { string pick = Environment.GetEnvironmentVariable("ACE_CATALOG_LOOKUP_ANSWER"); return string.IsNullOrEmpty(pick) ? ToBuffer(null) : Read(pick); } },
             { "c:AEICONMENU", () => ToBuffer(null) },
             { "do_use_dlg", () => ToBuffer(null) },
             { "wd_pins_luk4_pinlist", () => ToBuffer(null) },
