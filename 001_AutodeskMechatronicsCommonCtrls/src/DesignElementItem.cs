@@ -388,7 +388,8 @@ namespace Autodesk.Mechatronics.CommonCtrls
             }
             // An exception while collecting wires is swallowed, and whatever pairs were gathered
             // before it are still converted.
-            return GetWireConnectionsFromPairedWires(pairedWires, localWireConnIds, peerWireConnIds);
+            return GetWireConnectionsFromPairedWires(pairedWires, localWireConnIds ?? new HashSet<CompositeElementId>(),
+                peerWireConnIds ?? new HashSet<CompositeElementId>());
         }
 
         /// <summary>
