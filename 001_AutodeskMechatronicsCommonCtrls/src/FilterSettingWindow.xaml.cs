@@ -188,6 +188,11 @@ namespace Autodesk.Mechatronics.CommonCtrls
                 return;
             }
 
+            if (vm.Settings == null)
+            {
+                return;
+            }
+
             // Without this flag, each setting's change would run setting_PropertyChanged mid-loop.
             // With three settings going from false to true, the first change leaves the other two
             // false and would turn IsSelectALL to null.
