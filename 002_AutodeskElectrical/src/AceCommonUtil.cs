@@ -41,6 +41,8 @@ namespace Autodesk.Electrical
                 new TypedValue(RTSTR, "nil"));
 
             ResultBuffer res = Autodesk.AutoCAD.ApplicationServices.Core.Application.Invoke(rb);
+            if (res == null)
+                return null;
             // A reply whose text form is nine characters or fewer counts as no match, and the
             // caller gets null. A longer reply with fewer than two items gets an empty string from
             // parseList instead.
@@ -65,6 +67,8 @@ namespace Autodesk.Electrical
 
             ResultBuffer res = Autodesk.AutoCAD.ApplicationServices.Core.Application.Invoke(rb);
 
+            if (res == null)
+                return (FileName);
             TypedValue[] arr = res.AsArray();
             if (arr.Length >= 1)
             {
