@@ -87,6 +87,7 @@ namespace Autodesk.Electrical
 					}
 				}
 			}
+			g.Dispose();
 		}
 
 		protected override void ScaleControl(SizeF factor, BoundsSpecified specified)
@@ -104,8 +105,8 @@ namespace Autodesk.Electrical
 				{
 					RectangleF rc = this.GetTabRect(i);
 					// Hit box: 8x8, starting 15 units left of the tab's right edge and 8 units
-					// from the top.
-					rc = new RectangleF(rc.X + rc.Width - 15, 8, 8, 8);
+					// from the top, scaled by the stored factor.
+					rc = new RectangleF(rc.X + rc.Width - (int)(15 * m_scaleFactor.Width), (int)(8 * m_scaleFactor.Height), (int)(8 * m_scaleFactor.Width), (int)(8 * m_scaleFactor.Height));
 					Point p = new Point(e.X, e.Y);
 					if (rc.Contains(p))
 					{
