@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Windows.Forms;
 using System.Security;
+using System.Globalization;
 using AceMgdUtils;
 
 namespace Autodesk.Electrical
@@ -238,6 +239,8 @@ namespace Autodesk.Electrical
                 else
                 {
                     value[i] = (string)cellVal.Clone();
+                    if (dr[i] is double || dr[i] is decimal || dr[i] is float)
+                        value[i] = Convert.ToString(dr[i], CultureInfo.InvariantCulture).Trim();
                 }
 
             }

@@ -445,6 +445,26 @@ namespace Tests.AeDbEditor
         }
 
         [Fact]
+        public void ANumberIsSavedWithAPointUnderACommaCulture()
+        {
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                DBInterface db = new DBInterface(_path);
+                DataSet ds = new DataSet();
+                db.LoadTable(Amp, ds);
+                ds.Tables[Amp].Rows[0]["A60"] = 16.5;
+                db.UpdateDatabase(ds.Tables[Amp]);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Equal(16.5, Stored(Amp).Rows[0]["A60"]);
+        }
+
+        [Fact]
         public void AnEmptyTableNumbersItsFirstRowOne()
         {
             DBInterface db = new DBInterface(_path);
