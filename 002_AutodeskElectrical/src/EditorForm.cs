@@ -974,6 +974,11 @@ namespace Autodesk.Electrical
 						if(!newColName.Trim().Equals("")&&!columnNameExist(table,newColName))
 						{
 							InsertColumn(table.TableName, newColName, colType);
+							if(!columnNameExist(table, newColName))
+							{
+								needToCancel=true;
+								break;
+							}
 							dgv.SelectionMode=DataGridViewSelectionMode.RowHeaderSelect;
 							((NavigatorDGVUserControl)sender).SetDataSource(null);
 							((NavigatorDGVUserControl)sender).SetDataSource(dataset.Tables[tableName]);
