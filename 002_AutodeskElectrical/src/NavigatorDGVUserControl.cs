@@ -465,7 +465,7 @@ namespace Autodesk.Electrical
         /// <param name="row"></param>
         private void pasteString(string rs, DataGridViewRow row)
         {
-            rs = rs.Trim('\t');
+            rs = rs.TrimEnd('\t');
             // Strips a carriage return left over when the text came through with CRLF line ends.
             rs = rs.Trim('\r');
             string[] cs = rs.Split('\t');

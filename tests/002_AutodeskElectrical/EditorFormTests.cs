@@ -292,6 +292,19 @@ namespace Tests.AeDbEditor
         }
 
         [Fact]
+        public void ARowWithAnEmptyFirstCellIsPastedIntoItsColumns()
+        {
+            DataGridView dgv = Open(Amp);
+            Type(dgv, 0, "SIZE", "");
+            Select(dgv, 0);
+            Call(Navigator(dgv), "copyToolStripMenuItem2_Click", null, EventArgs.Empty);
+            Call(Navigator(dgv), "pasteToolStripMenuItem2_Click", null, EventArgs.Empty);
+            dgv.CurrentCell = dgv.Rows[0].Cells[0];
+            Save(1001);
+            Assert.Equal(new object[] { 3L, DBNull.Value, "14 AWG", 15.0 }, Stored(Amp).Rows[2].ItemArray);
+        }
+
+        [Fact]
         public void ClosingAChangedTabAsksToSaveIt()
         {
             Type(Open(Amp), 0, "A60", "16.5");
