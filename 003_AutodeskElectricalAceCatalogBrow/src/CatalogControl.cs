@@ -285,8 +285,9 @@ namespace Autodesk.Electrical.AceCatalogBrowser
                 Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(imgResPath);
                 BitmapImage bmpImage = new BitmapImage();
                 bmpImage.BeginInit();
-                // The stream is closed right after EndInit. Without CacheOption.OnLoad, this
-                // relies on BitmapImage having read the stream during EndInit.
+                // The stream is closed right after EndInit. CacheOption.OnLoad makes
+                // BitmapImage read the stream fully during EndInit.
+                bmpImage.CacheOption = BitmapCacheOption.OnLoad;
                 bmpImage.StreamSource = stream;
                 bmpImage.EndInit();
                 stream.Close();
