@@ -308,9 +308,17 @@ namespace Autodesk.Electrical.SharedControl
                     // on the calling synchronization context, which lets Categories and progress
                     // update the bound UI.
                     BackgroundTask = Task.Run<DataView>(() => { return DoSearchInCategory(SearchText, category); });
-                    await BackgroundTask; //Continue when DoSearchInCategory completes.
-                    //Update the UI with the search results.
-                    DataView dataView = BackgroundTask.Result;
+                    DataView dataView = null;
+                    try
+                    {
+                        await BackgroundTask; //Continue when DoSearchInCategory completes.
+                        //Update the UI with the search results.
+                        dataView = BackgroundTask.Result;
+                    }
+                    catch (Exception ex)
+                    {
+                        System.Diagnostics.Trace.WriteLine(ex.ToString());
+                    }
                     if (dataView != null && dataView.Count > 0)
                     {
                         FillDataGrid(dataView);
