@@ -226,7 +226,10 @@ namespace Autodesk.Electrical.SharedControl
                     {
                         settingsWnd.UpdateConnectionStatus();                        
                         var wih = new System.Windows.Interop.WindowInteropHelper(settingsWnd);
-                        wih.Owner = pnl.Parent.Handle;
+                        if (pnl is not null)
+                        {
+                            wih.Owner = pnl.Parent.Handle;
+                        }
                     }
 
                     // Only an explicit OK (a result of true) applies changes. Cancel or closing
