@@ -215,6 +215,10 @@ namespace Autodesk.Electrical.SharedControl
                         lastDataIndex = row;
                         selectedCellsCnt++;
                     }
+                    else
+                    {
+                        this.GridView.SelectedCells.Remove(dataGridCellInfo);
+                    }
                 }
 
                 if (!string.IsNullOrEmpty(raw_data))
@@ -372,7 +376,7 @@ namespace Autodesk.Electrical.SharedControl
                     gridRowIndex = view.Count;
                 }
 
-                foreach (DataGridCellInfo cell in this.GridView.SelectedCells)
+                foreach (DataGridCellInfo cell in this.GridView.SelectedCells.ToList())
                 {
                     // Column 18 cells are taken out of the selection here so the size calculation
                     // and the per-cell paste in pasteOperation work on the remaining cells only.
@@ -486,19 +490,21 @@ namespace Autodesk.Electrical.SharedControl
                         {
                             cellRowIdx--; // Correct GridRow IDX
                         }
+                        int dataRowIdx = cellRowIdx < view.Count ? table.Rows.IndexOf(view[cellRowIdx].Row) : -1;
                         // A target past the last row gets a fresh data row inserted at that index.
                         if (cellRowIdx >= view.Count)
                         {
                             DataRow newRow = table.NewRow();
                             table.Rows.InsertAt(newRow, cellRowIdx);
                             newRowAppended = true;
+                            dataRowIdx = table.Rows.IndexOf(newRow);
                         }
 
-                        if (isCellAbleToBePasted(currentCell, cellRowIdx, currentCell.Column.DisplayIndex, insertRow, false, firstCellColIndex, table))
+                        if (isCellAbleToBePasted(currentCell, dataRowIdx, currentCell.Column.DisplayIndex, insertRow, false, firstCellColIndex, table))
                         {
                             // An empty string is stored as null so the cell is cleared rather than
                             // holding an empty value.
-                            table.Rows[cellRowIdx][currentCell.Column.DisplayIndex] = pasteCells[i] == string.Empty ? null : (object)pasteCells[i];
+                            table.Rows[dataRowIdx][currentCell.Column.DisplayIndex] = pasteCells[i] == string.Empty ? null : (object)pasteCells[i];
                             CellsIdxToBeSelected.Add(currentCell);
                         }
                     }
@@ -540,7 +546,7 @@ namespace Autodesk.Electrical.SharedControl
                     // colOffset advances over every grid column while actIdx advances only on
                     // visible ones, so hidden columns are skipped without consuming a clipboard
                     // value; copied text never contains hidden columns.
-                    while (actIdx < row.Length && colIdx < table.Columns.Count)
+                    while (actIdx < row.Length && firstCellColIndex + colOffset < table.Columns.Count)
                     {
                         string value = row[actIdx];
                         try
