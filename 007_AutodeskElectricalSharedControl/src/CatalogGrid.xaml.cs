@@ -148,7 +148,7 @@ namespace Autodesk.Electrical.SharedControl
                     }
 
                     // The footprint database is checked only outside Inventor mode. A missing
-                    // footprint file returns with rtn still true and dbInvalidType Unknown.
+                    // footprint file returns with rtn false and dbInvalidType Unknown.
                     if (!_catalog_view_model.CatalogEnvironment.IsInventorMode)
                     {
                         if (!System.IO.File.Exists(dbFpPath))
@@ -158,6 +158,7 @@ namespace Autodesk.Electrical.SharedControl
                                 SharedStringResource.taskDlgMissingDBFootprintDbMessage + "\n\n" +
                                 SharedStringResource.taskDlgINVHelpMessage;
                             TaskDialogHost.Popup(GetIntPtrHandleFromWindow(hWnd), body, TaskDialogHost.TaskDialogType.DatabaseAccessError);
+                            rtn = false;
                             return;
                         }
                     }
