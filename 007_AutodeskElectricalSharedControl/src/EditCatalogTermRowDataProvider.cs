@@ -39,6 +39,11 @@ namespace Autodesk.Electrical.SharedControl
                 OrderedDictionary levelsDict = new OrderedDictionary(rowDataCollection.Count);
                 foreach (EditCatalogTermRowData data in rowDataCollection)
                 {
+                    // Empty rows are skipped here as they are in ValidateData.
+                    if (IsEmtyRowData(data))
+                    {
+                        continue;
+                    }
                     int wpc = -1;
                     // A blank or non-numeric wires-per-connection value is stored as -1 rather
                     // than rejected here; ValidateData is where bad text is caught.

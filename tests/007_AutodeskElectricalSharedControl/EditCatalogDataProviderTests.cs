@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Linq;
 using Autodesk.Electrical.Database;
 using Autodesk.Electrical.SharedControl;
 using Xunit;
@@ -61,6 +62,14 @@ namespace Tests.SharedControl
 
             ((EditCatalogTermRowData)rows[1]).WiresPerConn = "two";
             Assert.Equal(ErrorCode.INVALIDTERMWPC, provider.ValidateData());
+
+            // The first level deleted and an empty one appended: both rows are level 2.
+            rows.RemoveAt(0);
+            provider.AppendEmptyRowData();
+            ((EditCatalogTermRowData)rows[0]).WiresPerConn = "2";
+            Assert.Equal(ErrorCode.NOERROR, provider.ValidateData());
+            provider.UpdateRawData();
+            Assert.Equal(new object[] { 1 }, ((OrderedDictionary)EditCatalogDataProvider.RawData).Keys.Cast<object>());
         }
 
         [Fact]
