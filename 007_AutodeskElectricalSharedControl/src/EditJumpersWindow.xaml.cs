@@ -287,7 +287,7 @@ namespace Autodesk.Electrical.SharedControl
             for (int index = 0; index < _levels.Count; ++index)
             {
                 // Containers exist only for generated rows, so levels beyond the virtualized view
-                // get no cell and no marker.
+                // get no cell and no marker here; the layout pass binds them once generated.
                 DataGridRow dgr = (DataGridRow)dg_levels.ItemContainerGenerator.ContainerFromIndex(index);
                 if (dgr != null)
                 {
@@ -349,7 +349,19 @@ namespace Autodesk.Electrical.SharedControl
 
             // Lanes are spread evenly across the column: with 3 jumpers and a 120-wide cell, lines
             // sit at 30, 60 and 90.
-            double startingX = _levels[0].Cell.ActualWidth / (_jumpers.Count + 1);
+            DataGridCell laneCell = null;
+            for (int index = 0; index < _levels.Count && laneCell == null; ++index)
+            {
+                if (EnsureCell(index))
+                {
+                    laneCell = _levels[index].Cell;
+                }
+            }
+            if (laneCell == null)
+            {
+                return;
+            }
+            double startingX = laneCell.ActualWidth / (_jumpers.Count + 1);
             double X = startingX;
             foreach (Jumper j in _jumpers)
             {
@@ -358,6 +370,10 @@ namespace Autodesk.Electrical.SharedControl
                     for (int index = 0; index < j.LevelIndecis.Count; ++index)
                     {
                         int i = j.LevelIndecis[index];
+                        if (!EnsureCell(i - 1))
+                        {
+                            continue;
+                        }
                         JumperLevel jl = _levels[i - 1];
                         // Each marker is centered vertically in its level's cell at the jumper's
                         // lane.
@@ -560,6 +576,34 @@ namespace Autodesk.Electrical.SharedControl
             // Cleared so GetJumper no longer finds it through any stale reference.
             jumper.LevelIndecis.Clear();
             _jumpers.Remove(jumper);
+        }
+
+        bool EnsureCell(int index)
+        {
+            JumperLevel level = _levels[index];
+            if (level.Cell == null)
+            {
+                DataGridRow dgr = (DataGridRow)dg_levels.ItemContainerGenerator.ContainerFromIndex(index);
+                if (dgr == null)
+                {
+                    return false;
+                }
+                DataGridCellsPresenter presenter = Util.FindVisualChild<DataGridCellsPresenter>(dgr);
+                if (presenter == null)
+                {
+                    return false;
+                }
+                level.Cell = (DataGridCell)presenter.ItemContainerGenerator.ContainerFromIndex(1);
+                if (level.Cell == null)
+                {
+                    return false;
+                }
+            }
+            if (!canvas.Children.Contains(level.ConnectionPoint))
+            {
+                canvas.Children.Add(level.ConnectionPoint);
+            }
+            return true;
         }
 
         Jumper GetJumper(int levelIndex)
