@@ -415,7 +415,7 @@ namespace Autodesk.Electrical.SharedControl
                     {
                         defaultData = data;
                     }
-                    else
+                    else if (!IsEmtyRowData(data))
                     {
                         // Names and comments are stored upper-case. Two names that differ only in
                         // case would clash here, and ValidateData reports that case as a duplicate

@@ -77,6 +77,8 @@ namespace Tests.SharedControl
         {
             EditCatalogDataProvider provider = Open(EditCatalogData.Type.SYMBOL2D, CatalogStringBuilder.ParseSymbolString("HPB11;VPB11"), 11);
             Assert.Equal(ErrorCode.NOERROR, provider.ValidateData());
+            provider.UpdateRawData();
+            Assert.Equal("HPB11;VPB11", CatalogStringBuilder.GenerateSymbolString((OrderedDictionary)EditCatalogDataProvider.RawData));
             ((EditCatalogSymRowData)provider.GetCatalogData().RowDataCollection[2]).Name = "HPB12";
             Assert.Equal(ErrorCode.MAXLENGTHEXCEEDED, provider.ValidateData());
         }
