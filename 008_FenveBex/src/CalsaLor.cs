@@ -87,7 +87,6 @@ namespace FenveBex
                 // read-only change.
                 newPair.ReadOnlyAttrib = false;
             }
-            _fileList.Add(newPair); 
 
             // Now try to extract the path and extension
 
@@ -138,6 +137,8 @@ namespace FenveBex
                     pair.watcher.EnableRaisingEvents = true;
                 }
             }
+
+            _fileList.Add(newPair);
 
             return true;
         }
@@ -357,8 +358,12 @@ namespace FenveBex
 
         public bool removeAllFiles()
         {
-            // Watchers are dropped without disabling them, so a running watcher may go on raising
-            // events, which find no registered file.
+            // Watchers are disabled and disposed before the lists are dropped.
+            foreach (PathExtensionWatcher watcher in _pathExtensionList)
+            {
+                watcher.watcher.EnableRaisingEvents = false;
+                watcher.watcher.Dispose();
+            }
             _fileList = new ArrayList();
             _pathExtensionList = new ArrayList();
 
