@@ -1088,7 +1088,7 @@ namespace Autodesk.Electrical.AceCatalogBrowser
 
             SymbolData symData = null;
 
-            TypedValue[] results = result.AsArray();
+            TypedValue[] results = result == null ? new TypedValue[0] : result.AsArray();
 
             // A second text item marks a command symbol, and a lone block name marks a drawing
             // symbol. Any other result yields null.
