@@ -1,7 +1,7 @@
 -- Sample standards database for the AEDbEditor command, in the table naming the editor groups by
 -- standard (NEC and IEC here; names with no standard go under Default). It becomes the database
 -- file that the command opens with:
---     sqlite3 /tmp/standards.mdb < 002_AutodeskElectrical/sample/standards.sql
+--     sqlite3 /tmp/standards.mdb < Autodesk.Electrical/sample/standards.sql
 CREATE TABLE [WIRESIZE] ([ID] INTEGER PRIMARY KEY, [SIZE] TEXT(255), [SIZE_DESC] TEXT(255), [CIRC_MIL] NUMBER);
 INSERT INTO [WIRESIZE] VALUES (1, '14', '14 AWG', 4110), (2, '12', '12 AWG', 6530), (3, '10', '10 AWG', 10380);
 
