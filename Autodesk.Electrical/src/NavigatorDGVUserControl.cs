@@ -513,7 +513,7 @@ namespace Autodesk.Electrical
         /// <param name="e"></param>
         private void addNewRecordToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // Bug 855743 Redirect the active cell to the last of the row
+            // Redirect the active cell to the last of the row
             dataGridView.CurrentCell = dataGridView.Rows[dataGridView.Rows.Count - 1].Cells[0];
         }
 
