@@ -93,13 +93,12 @@ namespace Autodesk.Electrical.SharedControl
                 return true; //Nothing new to associate...
             
             // When batch data is supplied, no dialogs are shown and the caller's AssociateSymbol
-            // flag decides the outcome. Despite its name, donotAssociate being true means
-            // "associate".
-            bool silentMode = false, donotAssociate = false;
+            // flag decides the outcome.
+            bool silentMode = false, doAssociate = false;
             if (data != null)
             {
                 silentMode = true;
-                donotAssociate = data.AssociateSymbol;
+                doAssociate = data.AssociateSymbol;
             }
             
             // Need to check the symbol file is located in CatAce plugin folder
@@ -108,7 +107,7 @@ namespace Autodesk.Electrical.SharedControl
             // Command symbols skip this path check.
             if (!symbolInfo.IsCommand && !Util.pathIsInLibrary(catEnv, symbolInfo.GetFullFilePath()))
             {
-                donotAssociate = false;
+                doAssociate = false;
                 if (!silentMode)
                 {
                     TaskDialogHost.Popup(System.IntPtr.Zero, null,
@@ -119,10 +118,10 @@ namespace Autodesk.Electrical.SharedControl
             {
                 int choice = TaskDialogHost.Popup(System.IntPtr.Zero, null,
                     TaskDialogHost.TaskDialogType.ConfirmAssociate);
-                donotAssociate = _instance.IsYes(choice);
+                doAssociate = _instance.IsYes(choice);
             }
 
-            if (donotAssociate == true)//user selects YES
+            if (doAssociate == true)//user selects YES
             { 
                 // Being writeable is checked only after the user agrees, so a read-only store and
                 // a lost connection each produce their own message.

@@ -35,7 +35,7 @@ namespace Autodesk.Electrical.SharedControl
                 }
                 // In category W0 a cell clear skips the extended EditStandard column; whole-row
                 // delete ignores this.
-                bool isWeightCol = isDeleteRow == false && "W0" == CurCategory;
+                bool isCableCategoryCellClear = isDeleteRow == false && "W0" == CurCategory;
 
                 DataView view = this.GridView.ItemsSource as DataView;
                 List<DataRowView> deleteList = new List<DataRowView>();
@@ -70,7 +70,7 @@ namespace Autodesk.Electrical.SharedControl
                                 int column = this.GridView.Columns.IndexOf(dataGridCellInfo.Column);
                                 if (column != 18)
                                 {
-                                    if (isWeightCol && column == _catalog_view_model.CatalogStore.getExtendedAttributeIndex(ExtendedEditAttrib.EditStandard))
+                                    if (isCableCategoryCellClear && column == _catalog_view_model.CatalogStore.getExtendedAttributeIndex(ExtendedEditAttrib.EditStandard))
                                     {
                                         continue;
                                     }
@@ -351,7 +351,7 @@ namespace Autodesk.Electrical.SharedControl
 
                 int rowsToPasteCnt = rowsData.Count();
                 int colsToPasteCnt = rowsData[0].Count();
-                int minItemColIdx = -1;
+                int maxItemColIdx = -1;
                 int maxItemRowIdx = -1;
                 bool containsExtendedCol = false;
                 bool fitDimensions = false;
@@ -392,33 +392,33 @@ namespace Autodesk.Electrical.SharedControl
                     int cellCol = Math.Abs(firstCellColIndex - cell.Column.DisplayIndex);
                     int cellRowDiff = Math.Abs(firstCellRowIndex - cellRow);
 
-                    minItemColIdx = minItemColIdx < cellCol ? cellCol : minItemColIdx;
+                    maxItemColIdx = maxItemColIdx < cellCol ? cellCol : maxItemColIdx;
                     maxItemRowIdx = maxItemRowIdx < cellRowDiff ? cellRowDiff : maxItemRowIdx;
                 }
                 if (containsExtendedCol) // Count Extended Column on Paste.
                 {
-                    minItemColIdx--;
+                    maxItemColIdx--;
                 }
-                minItemColIdx = minItemColIdx + 1;
+                maxItemColIdx = maxItemColIdx + 1;
                 maxItemRowIdx = maxItemRowIdx + 1;
                 // When the selection is an exact multiple of the clipboard block, the block is
                 // tiled; the two counts become repeat factors, e.g. a 4x2 selection with a 2x1
                 // block repeats it 2 times down and 2 across.
-                if (maxItemRowIdx % rowsToPasteCnt == 0 && minItemColIdx % colsToPasteCnt == 0) // Check if each Row Col selected is a multiplier of pasteStr
+                if (maxItemRowIdx % rowsToPasteCnt == 0 && maxItemColIdx % colsToPasteCnt == 0) // Check if each Row Col selected is a multiplier of pasteStr
                 {
                     fitDimensions = true;
-                    minItemColIdx = minItemColIdx / colsToPasteCnt;
+                    maxItemColIdx = maxItemColIdx / colsToPasteCnt;
                     maxItemRowIdx = maxItemRowIdx / rowsToPasteCnt;
                 }
                 else
                 {
                     // A single clipboard column pasted on a one-row selection is widened to fill
                     // every selected column by copying the value across.
-                    if (colsToPasteCnt == 1 && maxItemRowIdx == 1 && minItemColIdx != 1) // Expand Column Wise
+                    if (colsToPasteCnt == 1 && maxItemRowIdx == 1 && maxItemColIdx != 1) // Expand Column Wise
                     {
                         for (int i = 0; i < rowsData.Count(); i++)
                         {
-                            string[] cols = new string[minItemColIdx];
+                            string[] cols = new string[maxItemColIdx];
                             for (int j = 0; j < cols.Count(); j++)
                             {
                                 cols[j] = rowsData[i][0];
@@ -427,7 +427,7 @@ namespace Autodesk.Electrical.SharedControl
                             rowsData.Insert(i, cols);
                         }
                     }
-                    else if (rowsToPasteCnt == 1 && minItemColIdx == 1 && maxItemRowIdx != 1) // Expand Row wise
+                    else if (rowsToPasteCnt == 1 && maxItemColIdx == 1 && maxItemRowIdx != 1) // Expand Row wise
                     {
                         for (int i = 0; i < maxItemRowIdx - 1; i++)
                         {
@@ -435,7 +435,7 @@ namespace Autodesk.Electrical.SharedControl
                         }
                     }
                 }
-                return pasteOperation(insertRow, rowsData, gridRowIndex, fitDimensions, maxItemRowIdx, minItemColIdx);
+                return pasteOperation(insertRow, rowsData, gridRowIndex, fitDimensions, maxItemRowIdx, maxItemColIdx);
             }
             catch (System.Exception ex)
             {

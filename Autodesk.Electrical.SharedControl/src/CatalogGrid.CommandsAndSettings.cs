@@ -111,7 +111,7 @@ namespace Autodesk.Electrical.SharedControl
         }
         public bool EditSettingsCommandLine(string dbMode, string svrConnstr, string catDbName, string footprintDbName)
         {
-            bool sentEmail = false;
+            bool saved = false;
             var generalConfig = _catalog_view_model.GenConfig;
             if (null != generalConfig)
             {
@@ -155,9 +155,9 @@ namespace Autodesk.Electrical.SharedControl
                 }
                 // The grid environment is rebuilt even when no mode string matched.
                 SetCatalogGridEnv(null);
-                sentEmail = _catalog_view_model.SaveDatabaseConfiguration();
+                saved = _catalog_view_model.SaveDatabaseConfiguration();
             }
-            return sentEmail;
+            return saved;
         }
         public void EditSettings(object sender, RoutedEventArgs e)
         {

@@ -958,9 +958,9 @@ namespace Autodesk.Electrical.SharedControl
                 string tableName = row[1].ToString();
                 if (!string.IsNullOrEmpty(tableName) && _catalog_view_model.CatalogStore.getQueryBuilder().hasTableNameUnsupportedCharacter(tableName))
                 {
-                    string restrictedSpecialChar = SharedStringResource.taskDlgEditPopupInvalidEntryTitle + 'അ' +
+                    string invalidEntryMsg = SharedStringResource.taskDlgEditPopupInvalidEntryTitle + 'അ' +
                         string.Format(SharedStringResource.taskDlgSpecialCharNotAllowedInManufacturerMessage, new string(_catalog_view_model.CatalogStore.getQueryBuilder().TableNameUnsupportedCharacters));
-                    TaskDialogHost.Popup(IntPtr.Zero, restrictedSpecialChar, TaskDialogHost.TaskDialogType.InvalidEntry);
+                    TaskDialogHost.Popup(IntPtr.Zero, invalidEntryMsg, TaskDialogHost.TaskDialogType.InvalidEntry);
 
                     CatalogItemID invalidItem = GetCatalogItem(row, false, true);
                     selectCatalogItem(invalidItem, true);

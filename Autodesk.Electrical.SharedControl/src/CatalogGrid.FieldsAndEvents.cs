@@ -270,7 +270,7 @@ namespace Autodesk.Electrical.SharedControl
             if (!isHandled)
             {
                 // show generic message for all DB Access Error
-                string catalogDBAccessErrorHeader = ex == null ? string.Empty : ex.InnerException == null ? ex.Message : ex.InnerException.Message;
+                string errorDetail = ex == null ? string.Empty : ex.InnerException == null ? ex.Message : ex.InnerException.Message;
                 string dbAccessHeader = string.Empty;
                 if (dbType == AceDbType.FootPrint)
                 {
@@ -280,7 +280,7 @@ namespace Autodesk.Electrical.SharedControl
                 {
                     dbAccessHeader = SharedStringResource.taskDlgDatabaseAccessErrorHeader;
                 }
-                string message = dbAccessHeader + "അ" + catalogDBAccessErrorHeader;
+                string message = dbAccessHeader + "അ" + errorDetail;
 
                 TaskDialogHost.Popup(GetIntPtrHandleFromWindow(hWnd),
                     message,

@@ -705,13 +705,13 @@ namespace Autodesk.Electrical.SharedControl
             // All five related terminal fields are read and written together, since the dialog
             // edits them as one set.
             int      termColIndex   = _catalog_view_model.CatalogStore.getExtendedAttributeIndex(ExtendedEditAttrib.TERMINAL);
-            int        fTCholiceCol = _catalog_view_model.CatalogStore.getExtendedAttributeIndex(ExtendedEditAttrib.FUNCTIONTAG);
-            int          fTargetCol = _catalog_view_model.CatalogStore.getExtendedAttributeIndex(ExtendedEditAttrib.FUNCTIONTARGET);
+            int        functionTagCol = _catalog_view_model.CatalogStore.getExtendedAttributeIndex(ExtendedEditAttrib.FUNCTIONTAG);
+            int          functionTargetCol = _catalog_view_model.CatalogStore.getExtendedAttributeIndex(ExtendedEditAttrib.FUNCTIONTARGET);
             int           sideACole = _catalog_view_model.CatalogStore.getExtendedAttributeIndex(ExtendedEditAttrib.SIDEA);
             int           sideBCole = _catalog_view_model.CatalogStore.getExtendedAttributeIndex(ExtendedEditAttrib.SIDEB);
             string terminalStr = drv.Row[termColIndex] as String;
-            string symbolStr   = drv.Row[fTCholiceCol] as String;
-            string cNumber     = drv.Row[fTargetCol] as String;
+            string functionTagStr   = drv.Row[functionTagCol] as String;
+            string functionTargetStr     = drv.Row[functionTargetCol] as String;
             string cSideA      = drv.Row[sideACole] as String;
             string cSideB      = drv.Row[sideBCole] as String;
 
@@ -723,48 +723,48 @@ namespace Autodesk.Electrical.SharedControl
             }
 
 
-            object rawTermData = CatalogStringBuilder.ParseTermStrings(terminalStr, symbolStr, cNumber, cSideA, cSideB);
+            object rawTermData = CatalogStringBuilder.ParseTermStrings(terminalStr, functionTagStr, functionTargetStr, cSideA, cSideB);
             object editedTermData = null;
   
             if (LaunchEditPopupWindow(EditCatalogData.Type.TERMINAL, null, rawTermData, cellMaxLen, out editedTermData) && (editedTermData != null))
             {
                 string editedTerminalStr  = null;
-                string editedСonnNumberrStr = null;
-                string editedСonnSymboltStr = null;
-                string editedСonnSideAStr = null;
-                string editedСonnSideBStr = null;
+                string editedFunctionTagStr = null;
+                string editedFunctionTargetStr = null;
+                string editedSideAStr = null;
+                string editedSideBStr = null;
                 OrderedDictionary dict = editedTermData as OrderedDictionary;
                 if (dict != null)
                 {
-                    CatalogStringBuilder.GenerateTermStrings(dict, ref editedTerminalStr, ref editedСonnNumberrStr, ref editedСonnSymboltStr, ref editedСonnSideAStr, ref editedСonnSideBStr);
+                    CatalogStringBuilder.GenerateTermStrings(dict, ref editedTerminalStr, ref editedFunctionTagStr, ref editedFunctionTargetStr, ref editedSideAStr, ref editedSideBStr);
                     if (String.IsNullOrEmpty(editedTerminalStr))
                     {
                         editedTerminalStr = null;
                     }
-                    if (String.IsNullOrEmpty(editedСonnNumberrStr))
+                    if (String.IsNullOrEmpty(editedFunctionTagStr))
                     {
-                        editedСonnNumberrStr = null;
+                        editedFunctionTagStr = null;
                     }
-                    if (String.IsNullOrEmpty(editedСonnSymboltStr))
+                    if (String.IsNullOrEmpty(editedFunctionTargetStr))
                     {
-                        editedСonnSymboltStr = null;
+                        editedFunctionTargetStr = null;
                     }
-                    if (String.IsNullOrEmpty(editedСonnSideAStr))
+                    if (String.IsNullOrEmpty(editedSideAStr))
                     {
-                        editedСonnSideAStr = null;
+                        editedSideAStr = null;
                     }
-                    if (String.IsNullOrEmpty(editedСonnSideBStr))
+                    if (String.IsNullOrEmpty(editedSideBStr))
                     {
-                        editedСonnSideBStr = null;
+                        editedSideBStr = null;
                     }
                 }
                 // The row is updated even if the dialog returned something other than a
                 // dictionary; all five fields are then cleared.
                 drv.Row[termColIndex]        = editedTerminalStr;
-                drv.Row[fTCholiceCol]        = editedСonnNumberrStr;
-                drv.Row[fTargetCol]          = editedСonnSymboltStr;
-                drv.Row[sideACole]           = editedСonnSideAStr;
-                drv.Row[sideBCole]           = editedСonnSideBStr; 
+                drv.Row[functionTagCol]        = editedFunctionTagStr;
+                drv.Row[functionTargetCol]          = editedFunctionTargetStr;
+                drv.Row[sideACole]           = editedSideAStr;
+                drv.Row[sideBCole]           = editedSideBStr; 
                 // Update the display value
                 if (curCell != null)
                 { 
@@ -783,37 +783,37 @@ namespace Autodesk.Electrical.SharedControl
                         {
                             SetTermCellContent(termColIndex, editedTerminalStr, curRowIndex);
                         }
-                        if (curColIndex == fTCholiceCol)
+                        if (curColIndex == functionTagCol)
                         {
-                            tempStr = editedСonnNumberrStr;
+                            tempStr = editedFunctionTagStr;
                         }
                         else
                         {
-                            SetTermCellContent(fTCholiceCol, editedСonnNumberrStr, curRowIndex);
+                            SetTermCellContent(functionTagCol, editedFunctionTagStr, curRowIndex);
                         }
-                        if (curColIndex == fTargetCol)
+                        if (curColIndex == functionTargetCol)
                         {
-                            tempStr = editedСonnSymboltStr;
+                            tempStr = editedFunctionTargetStr;
                         } 
                         else
                         { 
-                            SetTermCellContent(fTargetCol, editedСonnSymboltStr, curRowIndex);
+                            SetTermCellContent(functionTargetCol, editedFunctionTargetStr, curRowIndex);
                         }
                         if (curColIndex == sideACole)
                         {
-                            tempStr = editedСonnSideAStr;
+                            tempStr = editedSideAStr;
                         }
                         else
                         {
-                            SetTermCellContent(sideACole, editedСonnSideAStr, curRowIndex);
+                            SetTermCellContent(sideACole, editedSideAStr, curRowIndex);
                         }
                         if (curColIndex == sideBCole)
                         {
-                            tempStr = editedСonnSideBStr;
+                            tempStr = editedSideBStr;
                         }
                         else
                         {
-                            SetTermCellContent(sideBCole, editedСonnSideBStr, curRowIndex);
+                            SetTermCellContent(sideBCole, editedSideBStr, curRowIndex);
                         }
                         UpdateEditTextBox(curCell, tempStr);                        
                     }

@@ -368,8 +368,8 @@ namespace Autodesk.Electrical.SharedControl
                 }
             }
 
-            ContextMenu findResource = FindResource("ColumnHeaderMenu") as ContextMenu;
-            if (findResource == null)
+            ContextMenu headerMenu = FindResource("ColumnHeaderMenu") as ContextMenu;
+            if (headerMenu == null)
                 return;
 
             int colCount = -1;
@@ -447,7 +447,7 @@ namespace Autodesk.Electrical.SharedControl
             cmdMenuItem.Command = FindResource("RestoreColumnsDefaultsCommand") as RoutedCommand;
             colVisibilityItems.Add(cmdMenuItem);
 
-            findResource.ItemsSource = colVisibilityItems;
+            headerMenu.ItemsSource = colVisibilityItems;
             UpdateMenuItemState(colVisibilityItems);
         }
 

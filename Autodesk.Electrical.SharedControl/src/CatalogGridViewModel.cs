@@ -646,9 +646,9 @@ namespace Autodesk.Electrical.SharedControl
             // The secondary database path decides whether searching the secondary database is
             // offered. An empty path turns the option off and clears the selection, whatever the
             // saved setting says.
-            string default_db_file = this.GetDatabasePath(false);
+            string secondary_db_file = this.GetDatabasePath(false);
             GeneralConfiguration gConfig = this.GetGeneralConfigObject(false);
-            if (default_db_file != null && default_db_file.Length > 0)
+            if (secondary_db_file != null && secondary_db_file.Length > 0)
             {
                 this.IsSearchSecDbAvailable = true;
                 this.SearchSecDb = gConfig.SearchSecDb;

@@ -239,7 +239,7 @@ namespace Autodesk.Electrical.SharedControl
                 // Checking for new inputs to format or format data with method syntax if we're at symbol2d
                 if (rowdata != null && rowdata.GetDataType() == EditCatalogData.Type.SYMBOL2D)
                 {
-                    var bindingExpression = BindingOperations.GetBinding(textbox, TextBox.TextProperty);
+                    var binding = BindingOperations.GetBinding(textbox, TextBox.TextProperty);
                     var bindingExpressionBase = BindingOperations.GetBindingExpressionBase(textbox, TextBox.TextProperty);
 
                     // A symbol 2D entry that starts with a quote inside parentheses is taken as
@@ -248,20 +248,20 @@ namespace Autodesk.Electrical.SharedControl
                     // that way.
                     if (textbox.Text.StartsWith("(\"", StringComparison.Ordinal))
                     {
-                        if (bindingExpression.ValidationRules.Count > 0)
+                        if (binding.ValidationRules.Count > 0)
                         {
-                            _invalidCharRule = bindingExpression.ValidationRules[0] as AceValidationRule;
+                            _invalidCharRule = binding.ValidationRules[0] as AceValidationRule;
                         }
-                        bindingExpression.ValidationRules.Clear();
+                        binding.ValidationRules.Clear();
                         // UpdateSource re-runs validation right away, so the error state from the
                         // removed rule clears before OK is enabled.
                         bindingExpressionBase.UpdateSource();
                         this.OKBtn.IsEnabled = true;
                         return;
                     }
-                    else if (bindingExpression.ValidationRules.Count == 0)
+                    else if (binding.ValidationRules.Count == 0)
                     {
-                        bindingExpression.ValidationRules.Add(_invalidCharRule);
+                        binding.ValidationRules.Add(_invalidCharRule);
                         bindingExpressionBase.UpdateSource();
                     }
                 }

@@ -497,22 +497,22 @@ namespace Autodesk.Electrical.SharedControl
 
         private void comboCatDb_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var comboBoxItem = sender as ComboBox;
+            var comboBox = sender as ComboBox;
             // Selection changes also fire when the list is cleared or replaced; the count and
             // index checks stop those from writing an empty or missing name.
-            if ((comboBoxItem.Items.Count > 0) && (comboBoxItem.SelectedIndex > -1))
+            if ((comboBox.Items.Count > 0) && (comboBox.SelectedIndex > -1))
             {
-                DbConfig.SQLServerConfig.CatalogDbName = ((object)comboBoxItem.SelectedItem).ToString();
+                DbConfig.SQLServerConfig.CatalogDbName = ((object)comboBox.SelectedItem).ToString();
             }
         }
 
 
         private void comboFootDb_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var comboBoxItem = sender as ComboBox;
-            if ((comboBoxItem.Items.Count > 0) && (comboBoxItem.SelectedIndex > -1))
+            var comboBox = sender as ComboBox;
+            if ((comboBox.Items.Count > 0) && (comboBox.SelectedIndex > -1))
             {
-                DbConfig.SQLServerConfig.FootprintDbName = ((object)comboBoxItem.SelectedItem).ToString();
+                DbConfig.SQLServerConfig.FootprintDbName = ((object)comboBox.SelectedItem).ToString();
             }
         }
 
