@@ -45,10 +45,7 @@ namespace Autodesk.Electrical.SharedControl
         {
             get
             {
-                //cache the catalog store environment, because the store member value may change before the next Get.
-                var miscCatMode = _miscCatMode;
-
-                return miscCatMode;
+                return _miscCatMode;
             }
             set
             {

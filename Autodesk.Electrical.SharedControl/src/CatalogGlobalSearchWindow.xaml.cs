@@ -106,7 +106,7 @@ namespace Autodesk.Electrical.SharedControl
 		}
 
 		#region Hide Min/Max Button
-		private const int GWL_STYLE = -16;
+		private const int GWL_STYLE = Win32Interop.GWL_STYLE;
 		private const int WS_MAXIMIZEBOX = 0x10000;
 		private const int WS_MINIMIZEBOX = 0x20000;
 

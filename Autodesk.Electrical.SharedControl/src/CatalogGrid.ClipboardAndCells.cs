@@ -79,7 +79,7 @@ namespace Autodesk.Electrical.SharedControl
                                     // columns from throwing.
                                     if (column < viewForGlblAttrs.Table.Columns.Count && lastRowIndex < viewForGlblAttrs.Table.Rows.Count)
                                     {
-                                        viewForGlblAttrs.Table.Rows[(int)lastRowIndex][column] = null;
+                                        viewForGlblAttrs.Table.Rows[lastRowIndex][column] = null;
                                     }
                                 }
                             }
@@ -314,7 +314,7 @@ namespace Autodesk.Electrical.SharedControl
                 // is left as is.
                 if (pasteStr.Length > 2 && pasteStr.Substring(pasteStr.Length - 2, 2) == "\r\n")
                 {
-                    pasteStr = (string)pasteStr.Substring(0, pasteStr.Length - 2);
+                    pasteStr = pasteStr.Substring(0, pasteStr.Length - 2);
                 }
 
                 // A leading vertical tab marks text produced by a whole-row copy. Row insertion

@@ -282,8 +282,6 @@ namespace Autodesk.Electrical.SharedControl
             else
             {
 
-                DataView editView = _catalog_view_model.CurCatalogView;
-
                 if (!bCommitChanges)
                 {
                     if (_catalog_view_model.FavoriteMode)
@@ -532,7 +530,6 @@ namespace Autodesk.Electrical.SharedControl
         /// </summary>
         private void DataGrid_RowEditEnding(object sender, DataGridRowEditEndingEventArgs e)
         {
-            DataGridRow row = e.Row;
             DataGridCellsPresenter presenter = Util.FindVisualChild<DataGridCellsPresenter>(e.Row);
             DataRowView newRow = presenter.Item as DataRowView;
 
@@ -635,7 +632,7 @@ namespace Autodesk.Electrical.SharedControl
 
             // Only the first eight menu entries are column toggles. The last visible column cannot
             // be unchecked, so its entry is disabled when only one column is left.
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < _def_vis_col_count; i++)
             {
                 ColumnVisibilityMenuItemData colMenu = listMenuItems[i] as ColumnVisibilityMenuItemData;
                 if (colMenu != null)

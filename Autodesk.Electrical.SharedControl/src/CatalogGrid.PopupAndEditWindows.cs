@@ -1091,18 +1091,17 @@ namespace Autodesk.Electrical.SharedControl
         }
 
         /// <summary>
-        /// Override_TT case 338 to 242	Catalog lookup response is too slow
+        /// The catalog key of the row behind rowView.
         /// </summary>
         /// <param name="rowView"></param>
         /// <returns></returns>
         private CatalogItemID GetCatalogItem(DataRowView rowView, bool bUseOriginal = false, bool bUseEmptyString = false)
         {
-            DataRow dr = rowView.Row;
-            return GetCatalogItem(dr, bUseOriginal, bUseEmptyString);
+            return GetCatalogItem(rowView.Row, bUseOriginal, bUseEmptyString);
         }
 
         /// <summary>
-        /// Override_TT case 338 to 242	Catalog lookup response is too slow
+        /// The catalog key read from the row's fixed column positions.
         /// </summary>
         /// <param name="row"></param>
         /// <returns></returns>
@@ -1156,9 +1155,7 @@ namespace Autodesk.Electrical.SharedControl
         /// <returns></returns>
         private RowInfo GetRowInfo(DataRowView rowView)
         {
-            DataRow row = rowView.Row;
-            RowInfo rowInfo = GetRowInfo(CurCategory, row);
-            return rowInfo;
+            return GetRowInfo(CurCategory, rowView.Row);
         }
 
         private void DoPreSearch()

@@ -380,7 +380,7 @@ namespace Autodesk.Electrical.SharedControl
                 ColumnSetting colSetting;
                 if (is_first_time)
                 {
-                    if (columnSettings.Count >= 8)
+                    if (columnSettings.Count >= _def_vis_col_count)
                     {
                         column.Visibility = Visibility.Hidden;
                     }
@@ -422,7 +422,7 @@ namespace Autodesk.Electrical.SharedControl
 
                 // The header menu lists only the first eight columns; the rest are reached through
                 // the More command added after the loop.
-                if (colVisibilityItems.Count < 8)
+                if (colVisibilityItems.Count < _def_vis_col_count)
                 {
                     ColumnVisibilityMenuItemData newItem = new ColumnVisibilityMenuItemData(colSetting);
                     colVisibilityItems.Add(newItem);

@@ -240,9 +240,9 @@ namespace Autodesk.Electrical.SharedControl
         /// </summary>
         const int _max_num_of_levels = 99;
         const char _jumper_seperator = ';';
-        const int _gwl_style = -16;
-        const uint _ws_maximizebox = 0x00010000;
-        const uint _ws_minimizebox = 0x00020000;
+        const int _gwl_style = Win32Interop.GWL_STYLE;
+        const uint _ws_maximizebox = Win32Interop.WS_MAXIMIZEBOX;
+        const uint _ws_minimizebox = Win32Interop.WS_MINIMIZEBOX;
 
         List<JumperLevel> _levels = new List<JumperLevel>();
         List<Jumper> _jumpers = new List<Jumper>();

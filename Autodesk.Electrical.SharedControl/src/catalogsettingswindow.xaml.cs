@@ -502,7 +502,7 @@ namespace Autodesk.Electrical.SharedControl
             // index checks stop those from writing an empty or missing name.
             if ((comboBox.Items.Count > 0) && (comboBox.SelectedIndex > -1))
             {
-                DbConfig.SQLServerConfig.CatalogDbName = ((object)comboBox.SelectedItem).ToString();
+                DbConfig.SQLServerConfig.CatalogDbName = comboBox.SelectedItem.ToString();
             }
         }
 
@@ -512,7 +512,7 @@ namespace Autodesk.Electrical.SharedControl
             var comboBox = sender as ComboBox;
             if ((comboBox.Items.Count > 0) && (comboBox.SelectedIndex > -1))
             {
-                DbConfig.SQLServerConfig.FootprintDbName = ((object)comboBox.SelectedItem).ToString();
+                DbConfig.SQLServerConfig.FootprintDbName = comboBox.SelectedItem.ToString();
             }
         }
 
@@ -586,8 +586,7 @@ namespace Autodesk.Electrical.SharedControl
             list_suggestion.SelectedIndex = index;
 
             list_suggestion.ScrollIntoView(list_suggestion.Items[index]);
-            ItemContainerGenerator generator = (ItemContainerGenerator)
-               list_suggestion.ItemContainerGenerator;
+            ItemContainerGenerator generator = list_suggestion.ItemContainerGenerator;
             ListBoxItem lbi =
               (ListBoxItem)generator.ContainerFromIndex(index);
             if (lbi != null)
