@@ -79,15 +79,14 @@ namespace Autodesk.Electrical.AceCatalogBrowser
         /// does a null or empty argument list.
         /// </summary>
         [Autodesk.AutoCAD.Runtime.LispFunction("AEAssociateSymbol")]
-        public static ResultBuffer CatLkup(ResultBuffer args)
+        public static ResultBuffer AssociateSymbol(ResultBuffer args)
         {
             ResultBuffer res = null;
             if (args == null) return res;
             TypedValue[] tabValues = args.AsArray();
             if (tabValues == null)  return res;
-            int nTabValues = tabValues.Length;
             // validate args
-            if (nTabValues == 5
+            if (tabValues.Length == 5
                 && tabValues[(int)ArgsIndex.Family].TypeCode == ((int)LispDataType.Text)
                 && tabValues[(int)ArgsIndex.Manufacturer].TypeCode == ((int)LispDataType.Text)
                 && tabValues[(int)ArgsIndex.CatalogNumber].TypeCode == ((int)LispDataType.Text)

@@ -767,8 +767,6 @@ namespace Autodesk.Electrical.AceCatalogBrowser
 
         protected void OnChangeDatabase(bool primary, string dbFile)
         {
-            string temp = string.Empty;
-
             ResultBuffer resbuf = new ResultBuffer();
 
             // The last lookup file name is stored as a one-element Lisp list holding the chosen
@@ -833,7 +831,7 @@ namespace Autodesk.Electrical.AceCatalogBrowser
                 {
                     // A failed connection with no exception returns false without showing any
                     // message.
-                    CatalogGrid.DatabaseConnectionErrorPopup(dae, (DataView) null, AceDbType.AceDbCatalog);
+                    CatalogGrid.DatabaseConnectionErrorPopup(dae, null, AceDbType.AceDbCatalog);
                 }
                 return false;
             }
@@ -847,16 +845,16 @@ namespace Autodesk.Electrical.AceCatalogBrowser
 
             try
             {
-                IntPtr tb2comparedata = IntPtr.Zero;
+                IntPtr symValuePtr = IntPtr.Zero;
 
                 // Only the first text item in the symbol's value is returned. Values with no text
                 // item, or a failed read, give an empty string.
-                int errorResult = acedGetSym(varName, out tb2comparedata);
-                if (errorResult == (int)LispReturnCode.Success && tb2comparedata != IntPtr.Zero)
+                int errorResult = acedGetSym(varName, out symValuePtr);
+                if (errorResult == (int)LispReturnCode.Success && symValuePtr != IntPtr.Zero)
                 {
                     // The buffer is created with autoDelete set to true, so the managed wrapper
                     // owns and frees the memory returned by acedGetSym.
-                    ResultBuffer symbolValue = ResultBuffer.Create(tb2comparedata, true);
+                    ResultBuffer symbolValue = ResultBuffer.Create(symValuePtr, true);
                     ResultBufferEnumerator rbe = symbolValue.GetEnumerator();
                     while (rbe.MoveNext())
                     {
@@ -890,12 +888,12 @@ namespace Autodesk.Electrical.AceCatalogBrowser
 
             try
             {
-                IntPtr tb2comparedata = IntPtr.Zero;
+                IntPtr symValuePtr = IntPtr.Zero;
 
-                int errorResult = acedGetSym("GBL_main_wrapper_ret", out tb2comparedata);
-                if (errorResult == (int)LispReturnCode.Success && tb2comparedata != IntPtr.Zero)
+                int errorResult = acedGetSym("GBL_main_wrapper_ret", out symValuePtr);
+                if (errorResult == (int)LispReturnCode.Success && symValuePtr != IntPtr.Zero)
                 {
-                    ResultBuffer symbolValue = ResultBuffer.Create(tb2comparedata, true);
+                    ResultBuffer symbolValue = ResultBuffer.Create(symValuePtr, true);
                     ResultBufferEnumerator rbe = symbolValue.GetEnumerator();
                     // Only the first item of GBL_main_wrapper_ret is read. A value of "1" means
                     // the command is not supported, and a read exception is also treated as not
@@ -1022,7 +1020,7 @@ namespace Autodesk.Electrical.AceCatalogBrowser
             char[] delimiterChars = { '(',')' };
             // Items in the ResultBuffer's string form look like "(5005,X)". This prefix is the
             // text type code plus a comma, and it selects text items and strips their code.
-            string curLayer = ((int)LispDataType.Text).ToString() + ",";
+            string textItemPrefix = ((int)LispDataType.Text).ToString() + ",";
 
             Collection<string> result = new Collection<string>();
 
@@ -1032,8 +1030,7 @@ namespace Autodesk.Electrical.AceCatalogBrowser
             colLisp.Add(new TypedValue((int)LispDataType.Text, catalogNum ?? "")); // catalog 
             colLisp.Add(new TypedValue((int)LispDataType.Text, assemblyCode ?? "")); // assembly code
 
-            object outVal = Acad.Invoke(colLisp);
-            string pinList = outVal.ToString();
+            string pinList = Acad.Invoke(colLisp).ToString();
             if (string.IsNullOrEmpty(pinList))
             {
                 return result;
@@ -1052,9 +1049,9 @@ namespace Autodesk.Electrical.AceCatalogBrowser
                     {
                         string line = lines[ctr];
                         line = line.Trim();
-                        if (!string.IsNullOrEmpty(line) && line.StartsWith(curLayer))
+                        if (!string.IsNullOrEmpty(line) && line.StartsWith(textItemPrefix))
                         {
-                            line = line.Substring(curLayer.Length);
+                            line = line.Substring(textItemPrefix.Length);
                             line = line.Trim();
                             result.Add(line);
                         }

@@ -21,9 +21,8 @@ namespace Autodesk.Electrical.AceCatalogBrowser
                 // If reading TILEMODE fails, bTilemode stays true.
                 bTilemode = (int.Parse(AcApp.GetSystemVariable("TILEMODE").ToString()) == 1);
             }
-            catch (Autodesk.AutoCAD.Runtime.Exception ex)
+            catch (Autodesk.AutoCAD.Runtime.Exception)
             {
-                ErrorStatus errorStatus = ex.ErrorStatus;
             }
 
             //register the .NET dialog methods (static initialization)

@@ -64,7 +64,6 @@ namespace Autodesk.Electrical.AceCatalogBrowser
         {
             // Ending the user interactions.
             var ed = acad.DocumentManager.MdiActiveDocument.Editor;
-            var db = acad.DocumentManager.MdiActiveDocument.Database;
             using (ed.StartUserInteraction(win))
             {
                 win.Close();

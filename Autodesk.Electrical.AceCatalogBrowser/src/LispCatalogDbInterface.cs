@@ -462,7 +462,6 @@ namespace Autodesk.Electrical.AceCatalogBrowser
 
 
                 // fillup the key value pair that will contain the column's db-safe name and its value to be updated  
-                int argsLen = tVals.Length;
                 int fieldValStartIdx = 3;
                 if (tVals[fieldValStartIdx].TypeCode != (int)LispDataType.ListBegin)
                 {
@@ -1057,8 +1056,7 @@ namespace Autodesk.Electrical.AceCatalogBrowser
             {
                 return null;
             }
-            string theString = tVals[0].Value.ToString();
-            return queryBuilder.GetQuotedValue(theString);
+            return queryBuilder.GetQuotedValue(tVals[0].Value.ToString());
         }
         [LispFunction("AECatGetDBSafeName")]
         public static string AEGetDBSafeName(ResultBuffer args)
@@ -1072,8 +1070,7 @@ namespace Autodesk.Electrical.AceCatalogBrowser
             {
                 return null;
             }
-            string theString = tVals[0].Value.ToString();
-            return queryBuilder.GetDbSafeName(theString);
+            return queryBuilder.GetDbSafeName(tVals[0].Value.ToString());
         }
 
 

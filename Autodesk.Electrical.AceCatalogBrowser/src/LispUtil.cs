@@ -620,7 +620,6 @@ namespace Autodesk.Electrical.AceCatalogBrowser
                         trueResult.Add(new TypedValue((short)LispUtil.RTLB));
                         trueResult.Add(new TypedValue((short)LispUtil.RTSTR, table.Columns[i].ColumnName));
                         object val = dr[i];
-                        Type t = dr[i].GetType();
                         // A DataRow never returns null for a missing value. DBNull shows up as an
                         // empty string through ToString.
                         if (val == null)

@@ -127,10 +127,9 @@ namespace Autodesk.Electrical.AceCatalogBrowser
                         RowInfo row = lookupDlg.GetSelectedCatalogItem();
                         if (row != null && catLkupData != null)
                         {
-                            var connectionStr = activeCatStore.CatalogStore.DbStore.ConnectionContext;
                             // Records which database the selection came from so the returned data
                             // identifies its source.
-                            catLkupData.DBFileName = connectionStr;
+                            catLkupData.DBFileName = activeCatStore.CatalogStore.DbStore.ConnectionContext;
                             Util.sendCatalogContentWaypoint(row.CatalogNum, row.Mfg);
                             // Get LISP return buffer
                             outputBuf = LispUtil.createLookupReturnBuf(catLkupData, row);

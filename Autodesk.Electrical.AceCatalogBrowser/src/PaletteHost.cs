@@ -179,7 +179,7 @@ namespace Autodesk.Electrical.AceCatalogBrowser
                 if (!m_host.Anchored || !m_host.AutoRollUp)
                 {
                     if (((int)m_host.DockEnabled == UndockedValue) ||
-                        (((int)m_host.DockEnabled == 8192) && (m_host.Dock == 0 /* AcWnd.DockSides.None */)))
+                        (((int)m_host.DockEnabled == 8192) && (m_host.Dock == AcWnd.DockSides.None)))
                     {
                         // if the palette is undocked (floating) and auto-hide (auto-rollup) is off
                         // the palette cannot be hidden using show window, 
@@ -385,7 +385,7 @@ namespace Autodesk.Electrical.AceCatalogBrowser
                 {
                     // Without an initialized browser, the settings go to the associate-symbol
                     // host, and its result is ignored.
-                    bool applyActiveProjectSettings = AssociateSymbolHost.ApplyActiveProjectSettings();
+                    AssociateSymbolHost.ApplyActiveProjectSettings();
                 }
             }
         }
