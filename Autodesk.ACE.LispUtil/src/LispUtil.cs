@@ -187,7 +187,7 @@ namespace Autodesk.ACE.LispUtil {
 				return filename_full;
 			}
 
-			// M54528
+			// Option bit 0x01 also looks in GBL_wd_catalogs.
 			if (0x01 == (options & 0x01)) {
 				if (!string.IsNullOrEmpty(filename_full = getEnvValidFilePath("GBL_wd_catalogs", filename))) {
 					return filename_full;
@@ -202,7 +202,7 @@ namespace Autodesk.ACE.LispUtil {
 				}
 			}
 
-			// M73625 E2955
+			// Then GBL_wd_DocSetWDBase itself.
 			if (!string.IsNullOrEmpty(filename_full = getEnvValidFilePath("GBL_wd_DocSetWDBase", filename))) {
 				return filename_full;
 			}

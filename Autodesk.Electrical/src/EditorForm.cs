@@ -175,11 +175,9 @@ namespace Autodesk.Electrical
 			try
 			{
 				System.Collections.Generic.List<String> al	=	dbinterface.GetTableList();
-				String tablename;
 				for(int i=0;i<al.Count;i++)
 				{
-					tablename=al[i];
-					insertToTree(tablename);
+					insertToTree(al[i]);
 				}
 				// Only reached when the whole list loaded. On failure firstRun stays true and
 				// DBConnError reports the error.
@@ -498,7 +496,7 @@ namespace Autodesk.Electrical
 					// they also run for the columns generated when the table is bound.
 					tbPage.GridView.DGV.ColumnAdded += new DataGridViewColumnEventHandler(dataGridView_ColumnAdded);
 					tbPage.GridView.UserAddingColumn += new EventHandler(dataGridView_UserAddingColumn);
-					tbPage.GridView.UserDeletingColumn += new UserDeletingColumnEventHandler(dataGridView_ColumnRemoved);
+					tbPage.GridView.UserDeletingColumn += new UserDeletingColumnEventHandler(dataGridView_UserDeletingColumn);
 					tbPage.GridView.UserCopyingColumn += new UserCopyingColumnEventHandler(dataGridView_UserCopyingColumn);
 					tbPage.GridView.AfterEditColumnName += new AfterEditColumnNameEventHandler(dataGridView_AfterEditColumnName);
 					tbPage.GridView.DGV.CellBeginEdit += new DataGridViewCellCancelEventHandler(dataGridView_CellBeginEdit);
@@ -866,7 +864,7 @@ namespace Autodesk.Electrical
 		/// columns are dropped from the database one by one after each confirmation. The DataSet
 		/// columns are removed only after the loop.
 		/// </summary>
-		private void dataGridView_ColumnRemoved(object sender, UserRemovingColumnEventArgs e)
+		private void dataGridView_UserDeletingColumn(object sender, UserRemovingColumnEventArgs e)
 		{
 			string tableName = ((NavigatorDGVUserControl)sender).Parent.Text.Trim();
 			string colName;

@@ -193,7 +193,7 @@ namespace Autodesk.Electrical
                 // The grid's own horizontal bar is kept in step with the outer bar, whose value is
                 // also written to HorizontalScrollingOffset.
                 m_hScrollBar.Value = e.NewValue;
-                //bug-855743 - do not change the horizontal scroll bar offset,  
+                //do not change the horizontal scroll bar offset,  
                 //if the dgv have nothing out of the presentation zone  
                 if (hScrollBar.Maximum != 0)
                 {
@@ -243,9 +243,7 @@ namespace Autodesk.Electrical
         /// </summary>
         private int GetDGVAllWidth()
         {
-            int width = 0;
-            width = dataGridView.Columns.GetColumnsWidth(DataGridViewElementStates.Visible);
-            return width + dataGridView.RowHeadersWidth;
+            return dataGridView.Columns.GetColumnsWidth(DataGridViewElementStates.Visible) + dataGridView.RowHeadersWidth;
         }
 
         /// <summary>

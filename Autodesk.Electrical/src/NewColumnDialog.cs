@@ -25,7 +25,7 @@ namespace Autodesk.Electrical
         {
             // Preselects the first entry, so OK with no choice gives a text column. The item order
             // must match ColumnType.
-            dataType_cbox.SelectedIndex = 0;
+            dataType_cbox.SelectedIndex = (int)ColumnType.Text;
         }
 
         #region UI Properties

@@ -79,9 +79,7 @@ namespace FenveBex
             newPair.fileNameAndPath = lowerFileNameAndPath;
             if (File.Exists(lowerFileNameAndPath))
             {
-                // FileAttributes.ReadOnly has the value 1, so masking and comparing with 1 tests
-                // just that bit.
-                newPair.ReadOnlyAttrib = (((int)File.GetAttributes(lowerFileNameAndPath) & (int)FileAttributes.ReadOnly) == 1);
+                newPair.ReadOnlyAttrib = (((int)File.GetAttributes(lowerFileNameAndPath) & (int)FileAttributes.ReadOnly) == (int)FileAttributes.ReadOnly);
             } else {
                 // A missing file counts as writable; creating it later raises Created, not a
                 // read-only change.
@@ -189,8 +187,8 @@ namespace FenveBex
                     if (File.Exists(e.FullPath)) {
                         // Only a change in the read-only bit is reported as ReadOnly_on or
                         // ReadOnly_off; any other change is reported as Changed.
-                        if (foundPair.ReadOnlyAttrib != (((int)File.GetAttributes(e.FullPath) & (int)FileAttributes.ReadOnly) == 1)) {
-                            foundPair.ReadOnlyAttrib = (((int)File.GetAttributes(e.FullPath) & (int)FileAttributes.ReadOnly) == 1);
+                        if (foundPair.ReadOnlyAttrib != (((int)File.GetAttributes(e.FullPath) & (int)FileAttributes.ReadOnly) == (int)FileAttributes.ReadOnly)) {
+                            foundPair.ReadOnlyAttrib = (((int)File.GetAttributes(e.FullPath) & (int)FileAttributes.ReadOnly) == (int)FileAttributes.ReadOnly);
 
                             if (foundPair.ReadOnlyAttrib) {
                                 fileChanged.Invoke(foundPair.fileNameAndPath, MonitorChangeType.ReadOnly_on);
