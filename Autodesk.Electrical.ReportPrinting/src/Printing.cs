@@ -23,17 +23,14 @@ namespace Autodesk.Electrical.ReportPrinting
             PrintDialog dlg = new PrintDialog();
 
             // Show print dialog box
-            Nullable<bool> result = dlg.ShowDialog();
-
             // Process print dialog box results 
-            if (result == true)
+            if (dlg.ShowDialog() == true)
             {
                 // The dialog's printable area becomes the whole page, so the fixed margins are
                 // applied inside it rather than to the paper edge.
-                PageLayout pl = new PageLayout(dlg.PrintableAreaHeight, dlg.PrintableAreaWidth);
                 // This must be set before BuildReport, which reads the layout to size the
                 // document.
-                rpt.ReportLayout = pl;
+                rpt.ReportLayout = new PageLayout(dlg.PrintableAreaHeight, dlg.PrintableAreaWidth);
                 // Create the Report Document
                 FlowDocument document = rpt.BuildReport();
                 //Print the Report Document

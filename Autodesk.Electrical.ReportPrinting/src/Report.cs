@@ -85,12 +85,12 @@ namespace Autodesk.Electrical.ReportPrinting
             // Column width equal to the page width keeps the flow document to one column, so the
             // table is never split side by side.
             doc.ColumnWidth = _pageLayout.PageWidth;
-            Table t1 = new Table();
-            doc.Blocks.Add(t1);
-            t1.CellSpacing = 10;
-            t1.Background = Brushes.White;
-            t1.BorderThickness = new Thickness(1);
-            t1.BorderBrush = Brushes.Black;
+            Table table = new Table();
+            doc.Blocks.Add(table);
+            table.CellSpacing = 10;
+            table.Background = Brushes.White;
+            table.BorderThickness = new Thickness(1);
+            table.BorderBrush = Brushes.Black;
 
             // With no headers one column is still created, so the title, subtitle and footer cells
             // have a column to span.
@@ -98,50 +98,50 @@ namespace Autodesk.Electrical.ReportPrinting
 
             for (int i = 0; i < columnCount; i++)
             {
-                t1.Columns.Add(new TableColumn());
+                table.Columns.Add(new TableColumn());
             }
 
-            t1.RowGroups.Add(new TableRowGroup());
+            table.RowGroups.Add(new TableRowGroup());
 
             //Create a Row in it 
-            t1.RowGroups[0].Rows.Add(new TableRow());
+            table.RowGroups[0].Rows.Add(new TableRow());
 
             // Row 0 always holds the title, even when Title is null or empty.
-            TableRow currentRow = t1.RowGroups[0].Rows[0];
+            TableRow currentRow = table.RowGroups[0].Rows[0];
             //Add Title
             currentRow.FontSize = 18;
             currentRow.FontWeight = FontWeights.Bold;
             currentRow.Cells.Add(new TableCell(new Paragraph(new Run(Title))));
             currentRow.Cells[0].ColumnSpan = columnCount;
 
-            // i2 is the index of the next row to fill and must equal the row count after every
+            // rowIndex is the index of the next row to fill and must equal the row count after every
             // block, since each row is fetched by this index right after being added.
-            int i2 = 1;
+            int rowIndex = 1;
             if (SubTitles.Count > 0)
             {
                 foreach (string subTitle in SubTitles)
                 {
                     //Create a Row in it 
-                    t1.RowGroups[0].Rows.Add(new TableRow());
-                    currentRow = t1.RowGroups[0].Rows[i2];
+                    table.RowGroups[0].Rows.Add(new TableRow());
+                    currentRow = table.RowGroups[0].Rows[rowIndex];
                     currentRow.FontSize = 12;
                     currentRow.Cells.Add(new TableCell(new Paragraph(new Run(subTitle))));
                     currentRow.Cells[0].ColumnSpan = columnCount;
 
                     //Next row
-                    i2++;
+                    rowIndex++;
                 }
                 //Next row
-                t1.RowGroups[0].Rows.Add(new TableRow());
-                i2++;
+                table.RowGroups[0].Rows.Add(new TableRow());
+                rowIndex++;
             }
 
             if (ColumnHeaders.Count > 0)
             {
                 //Create a Row in it for column header 
-                t1.RowGroups[0].Rows.Add(new TableRow());
+                table.RowGroups[0].Rows.Add(new TableRow());
 
-                currentRow = t1.RowGroups[0].Rows[i2];
+                currentRow = table.RowGroups[0].Rows[rowIndex];
                
                 //Add Column Headers
                 currentRow.FontSize = 12;
@@ -154,7 +154,7 @@ namespace Autodesk.Electrical.ReportPrinting
                 }
 
                 //Next row
-                i2++;
+                rowIndex++;
             }
             
             //Add Reortable Data
@@ -162,8 +162,8 @@ namespace Autodesk.Electrical.ReportPrinting
             {
                 foreach (List<string> data in ReportData)
                 {
-                    t1.RowGroups[0].Rows.Add(new TableRow());
-                    currentRow = t1.RowGroups[0].Rows[i2];
+                    table.RowGroups[0].Rows.Add(new TableRow());
+                    currentRow = table.RowGroups[0].Rows[rowIndex];
                     currentRow.FontSize = 12;
                     currentRow.FontWeight = FontWeights.Normal;
                     // A data row may hold fewer or more cells than there are columns; nothing pads
@@ -173,7 +173,7 @@ namespace Autodesk.Electrical.ReportPrinting
                         currentRow.Cells.Add(new TableCell(new Paragraph(new Run(reportableData))));
                     }
                     //Next row
-                    i2++;
+                    rowIndex++;
                 }
             }
             //Add a blank row
@@ -182,13 +182,13 @@ namespace Autodesk.Electrical.ReportPrinting
             {
                 // Blank row that separates the footers from the data; it is not styled and gets no
                 // cells.
-                t1.RowGroups[0].Rows.Add(new TableRow());
-                currentRow = t1.RowGroups[0].Rows[i2];
-                i2++;
+                table.RowGroups[0].Rows.Add(new TableRow());
+                currentRow = table.RowGroups[0].Rows[rowIndex];
+                rowIndex++;
                 foreach (string footer in Footers)
                 {
-                    t1.RowGroups[0].Rows.Add(new TableRow());
-                    currentRow = t1.RowGroups[0].Rows[i2];
+                    table.RowGroups[0].Rows.Add(new TableRow());
+                    currentRow = table.RowGroups[0].Rows[rowIndex];
                     currentRow.FontSize = 10;
                     currentRow.FontWeight = FontWeights.Thin;
                     currentRow.FontStyle = FontStyles.Italic;
@@ -196,7 +196,7 @@ namespace Autodesk.Electrical.ReportPrinting
                     // Same value as columnCount, which is never below 1, so each footer spans the
                     // full table width.
                     currentRow.Cells[0].ColumnSpan = columnCount > 1 ? columnCount : 1;
-                    i2++;
+                    rowIndex++;
                 }
             }
 

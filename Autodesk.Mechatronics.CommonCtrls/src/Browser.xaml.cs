@@ -1166,7 +1166,6 @@ namespace Autodesk.Mechatronics.CommonCtrls
         /// </summary>
         private void viewModel_OnBeginSync(object sender, EventArgs e)
         {
-            BrowserViewModel viewModel = DataContext as BrowserViewModel;
             StopSyncTimer();
             SyncSnapshot(null, null);
         }
@@ -2287,7 +2286,7 @@ namespace Autodesk.Mechatronics.CommonCtrls
                             viewModel.LoadDesignData();
                             
                             // Send DAP for the selected count of each filter item
-                            int numSelected = settings.Count(m => (bool)m.Value);
+                            int numSelected = settings.Count(m => m.Value);
                             if (numSelected == settings.Count)
                             {
                                 EventDataAnalytics.Send(this, new DataAnalyticsArgs("LVInstLocFilterChanged", "LVInstLocFilterSelectedCount", "ALL"));
@@ -2831,7 +2830,7 @@ namespace Autodesk.Mechatronics.CommonCtrls
             {
                 try
                 {
-                    string extn = System.IO.Path.GetExtension(saveFileDialog.FileName.ToString());
+                    string extn = System.IO.Path.GetExtension(saveFileDialog.FileName);
                     if (string.Compare(extn, ".xls", true) == 0) { SaveToXLS(dt, saveFileDialog.FileName);
                         EventDataAnalytics.Send(this, new DataAnalyticsArgs("LVCompDetailsExportFinished", 
                                                                             "LVCompDetailsExportExt", 

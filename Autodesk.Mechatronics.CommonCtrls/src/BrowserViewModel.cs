@@ -23,7 +23,7 @@ namespace Autodesk.Mechatronics.CommonCtrls
         private bool _isRefreshing = false;
         private bool _isAssigning = false;
         private ComponentItem _itemAssignFrom = null;
-        private bool _isInsertLinkRunning = false;
+        private bool _isInteractiveCommandRunning = false;
         private bool _isNewLink = false;
         private bool _suppressCompSelectEvent = false;
         private BrowserTreeRootItemData _rootItem = new BrowserTreeRootItemData();
@@ -144,8 +144,8 @@ namespace Autodesk.Mechatronics.CommonCtrls
 
         public bool IsInteractiveCommandRunning
         {
-            get { return _isInsertLinkRunning; }
-            set { SetProperty(ref _isInsertLinkRunning, value); }
+            get { return _isInteractiveCommandRunning; }
+            set { SetProperty(ref _isInteractiveCommandRunning, value); }
         }
 
         public bool SuppressCompSelectEvent

@@ -89,16 +89,16 @@ namespace Autodesk.Mechatronics.CommonCtrls
                     Column(StringResource.CatalogNoColumn, CatalogNo, (int)CompPropToExchange.CatalogNo),
                     Column(StringResource.Description1Column, Description1, (int)CompPropToExchange.Description1),
                     Column(StringResource.TerminalStripColumn, TerminalStrip, (int)CompPropToExchange.TerminalStrip),
-                    Column(StringResource.ItemNoColumn, ItemNo, 0),
+                    Column(StringResource.ItemNoColumn, ItemNo, (int)CompPropToExchange.None),
                     Column(StringResource.AssemblyCodeColumn, AssemblyCode, (int)CompPropToExchange.AssemblyCode),
                     Column(StringResource.CategoryColumn, Category, (int)CompPropToExchange.Category),
-                    Column(StringResource.Rating1Column, Rating1, 0),
-                    Column(StringResource.Rating2Column, Rating2, 0),
+                    Column(StringResource.Rating1Column, Rating1, (int)CompPropToExchange.None),
+                    Column(StringResource.Rating2Column, Rating2, (int)CompPropToExchange.None),
                     Column(StringResource.TerminalNoColumn, TerminalNo, (int)CompPropToExchange.TerminalNo),
                     Column(StringResource.Description2Column, Description2, (int)CompPropToExchange.Description2),
                     Column(StringResource.Description3Column, Description3, (int)CompPropToExchange.Description3),
-                    Column(StringResource.InstallationColumn, Installation, 0),
-                    Column(StringResource.LocationColumn, Location, 0),
+                    Column(StringResource.InstallationColumn, Installation, (int)CompPropToExchange.None),
+                    Column(StringResource.LocationColumn, Location, (int)CompPropToExchange.None),
                 };
             }
         }

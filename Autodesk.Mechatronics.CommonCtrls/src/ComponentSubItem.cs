@@ -16,8 +16,7 @@ namespace Autodesk.Mechatronics.CommonCtrls
         {
             get 
             { 
-                bool isPeer = ElementId.IsPeer;
-                return isPeer ? ElementId.PeerSubId.Value.Index : ElementId.LocalSubId.Value.Index; 
+                return ElementId.IsPeer ? ElementId.PeerSubId.Value.Index : ElementId.LocalSubId.Value.Index; 
             }
         }
 

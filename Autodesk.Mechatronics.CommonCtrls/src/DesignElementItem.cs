@@ -222,8 +222,7 @@ namespace Autodesk.Mechatronics.CommonCtrls
                     wireConnectionData.FromLocation.Value = fromComponent.Location.LocationCode;
                     wireConnectionData.FromInstallation.Value = fromComponent.Location.InstallationCode;
                     //Display always takes the Overridden Name first                    
-                    string overriddenName = String.IsNullOrEmpty(fromComponent.OverriddenName) ? fromComponent.DisplayName : fromComponent.OverriddenName;
-                    wireConnectionData.FromComponent.Value = overriddenName;
+                    wireConnectionData.FromComponent.Value = String.IsNullOrEmpty(fromComponent.OverriddenName) ? fromComponent.DisplayName : fromComponent.OverriddenName;
                     if (bFoundPins)
                     {
                         // The override is looked up by pin Position, and the pin's own Name is the
@@ -249,8 +248,7 @@ namespace Autodesk.Mechatronics.CommonCtrls
                     wireConnectionData.ToLocation.Value = toComponent.Location.LocationCode;
                     wireConnectionData.ToInstallation.Value = toComponent.Location.InstallationCode;
                     //Display always takes the Overridden Name first
-                    string overriddenName = String.IsNullOrEmpty(toComponent.OverriddenName) ? toComponent.DisplayName : toComponent.OverriddenName;
-                    wireConnectionData.ToComponent.Value = overriddenName;
+                    wireConnectionData.ToComponent.Value = String.IsNullOrEmpty(toComponent.OverriddenName) ? toComponent.DisplayName : toComponent.OverriddenName;
                     if (bFoundPins)
                     {
                         string overriddenPinName = toComponent.get_OverriddenPinName(toComponentPin.Position);
@@ -430,9 +428,9 @@ namespace Autodesk.Mechatronics.CommonCtrls
                             oPairedWire.ConnectedCompsInsLocMatched == true)
                         {
                             //Link the peer wire with the local wire so that we can use the same pickcontext buttons
-                            CompositeElementId localCompId = localWireConn.ElementId;
-                            localCompId.PeerId = peerWireConn.ElementId.PeerId;
-                            localWireConn.ElementId = localCompId;
+                            CompositeElementId localWireId = localWireConn.ElementId;
+                            localWireId.PeerId = peerWireConn.ElementId.PeerId;
+                            localWireConn.ElementId = localWireId;
                         }
                         else
                         {

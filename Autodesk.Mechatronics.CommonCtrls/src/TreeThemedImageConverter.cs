@@ -29,7 +29,6 @@ namespace Autodesk.Mechatronics.CommonCtrls
                 if (imgName.Contains(".png"))
                     return src;
                 // add prefix
-                isInventorDarkTheme = (bool)values[0];
                 if (isInventorDarkTheme == true)
                 {
                     imgName = String.Format("./Resources/Images/{0}", imgName);

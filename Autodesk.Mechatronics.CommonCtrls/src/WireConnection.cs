@@ -100,23 +100,23 @@ namespace Autodesk.Mechatronics.CommonCtrls
             {
                 return new[]
                 {
-                    Column(StringResource.WireNoColumn, WireNo, 0),
-                    Column(StringResource.WireIdColumn, WireId, 0),
-                    Column(StringResource.FromInstallationColumn, FromInstallation, 0),
-                    Column(StringResource.FromLocationColumn, FromLocation, 0),
-                    Column(StringResource.FromComponentColumn, FromComponent, 0),
-                    Column(StringResource.FromPinColumn, FromPin, 0),
-                    Column(StringResource.ToInstallationColumn, ToInstallation, 0),
-                    Column(StringResource.ToLocationColumn, ToLocation, 0),
-                    Column(StringResource.ToComponentColumn, ToComponent, 0),
-                    Column(StringResource.ToPinColumn, ToPin, 0),
+                    Column(StringResource.WireNoColumn, WireNo, (int)WirePropToExchange.None),
+                    Column(StringResource.WireIdColumn, WireId, (int)WirePropToExchange.None),
+                    Column(StringResource.FromInstallationColumn, FromInstallation, (int)WirePropToExchange.None),
+                    Column(StringResource.FromLocationColumn, FromLocation, (int)WirePropToExchange.None),
+                    Column(StringResource.FromComponentColumn, FromComponent, (int)WirePropToExchange.None),
+                    Column(StringResource.FromPinColumn, FromPin, (int)WirePropToExchange.None),
+                    Column(StringResource.ToInstallationColumn, ToInstallation, (int)WirePropToExchange.None),
+                    Column(StringResource.ToLocationColumn, ToLocation, (int)WirePropToExchange.None),
+                    Column(StringResource.ToComponentColumn, ToComponent, (int)WirePropToExchange.None),
+                    Column(StringResource.ToPinColumn, ToPin, (int)WirePropToExchange.None),
                     Column(StringResource.CableInstallationColumn, CableInstallation, (int)WirePropToExchange.CableInstallation),
                     Column(StringResource.CableLocationColumn, CableLocation, (int)WirePropToExchange.CableLocation),
                     Column(StringResource.TypeColumn, Type, (int)WirePropToExchange.Type),
-                    Column(StringResource.ColorColumn, Color, 0),
-                    Column(StringResource.GaugeColumn, Gauge, 0),
+                    Column(StringResource.ColorColumn, Color, (int)WirePropToExchange.None),
+                    Column(StringResource.GaugeColumn, Gauge, (int)WirePropToExchange.None),
                     Column(StringResource.CableColumn, Cable, (int)WirePropToExchange.Cable),
-                    Column(StringResource.LengthColumn, Length, 0),
+                    Column(StringResource.LengthColumn, Length, (int)WirePropToExchange.None),
                 };
             }
         }
