@@ -144,7 +144,7 @@ namespace Autodesk.Windows
             Form form = new Form
             {
                 Text = WindowTitle,
-                Tag = 2,
+                Tag = (int)DialogResult.Cancel,
                 FormBorderStyle = FormBorderStyle.FixedDialog,
                 MinimizeBox = false,
                 MaximizeBox = false,

@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using Autodesk.ACE.LispUtil;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Runtime;
 using Xunit;
 
 namespace Tests.LispUtilTests
@@ -25,7 +26,7 @@ namespace Tests.LispUtilTests
             EditComponentData data = Component();
             data.PinList = new Collection<string> { "1", "2" };
             data.Context = EditComponentData.EditContext.EMXAccept;
-            ResultBuffer rb = new ResultBuffer(new TypedValue(5005, "before"));
+            ResultBuffer rb = new ResultBuffer(new TypedValue((int)LispDataType.Text, "before"));
 
             data.AddToResultBuffer(rb);
 
@@ -45,7 +46,7 @@ namespace Tests.LispUtilTests
 
             TypedValue[] values = rb.AsArray();
             Assert.Equal(19, values.Length);
-            Assert.Equal(5019, values[4].TypeCode);
+            Assert.Equal((int)LispDataType.Nil, values[4].TypeCode);
         }
     }
 }

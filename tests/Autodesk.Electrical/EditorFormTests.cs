@@ -308,15 +308,15 @@ namespace Tests.AeDbEditor
         public void ClosingAChangedTabAsksToSaveIt()
         {
             Type(Open(Amp), 0, "A60", "16.5");
-            _answers["AceDBEditor.TableUpdate"] = 2;
+            _answers["AceDBEditor.TableUpdate"] = (int)DialogResult.Cancel;
             _form.Close();
             Assert.Equal(1, Tabs.TabCount);
-            _answers["AceDBEditor.TableUpdate"] = 7;
+            _answers["AceDBEditor.TableUpdate"] = (int)DialogResult.No;
             Call(Tabs, "OnMouseClick", new MouseEventArgs(MouseButtons.Middle, 1, 0, 0, 0));
             Assert.Equal(0, Tabs.TabCount);
             Assert.Equal(15.0, Stored(Amp).Rows[0]["A60"]);
             Type(Open(Amp), 0, "A60", "16.5");
-            _answers["AceDBEditor.TableUpdate"] = 6;
+            _answers["AceDBEditor.TableUpdate"] = (int)DialogResult.Yes;
             Call(Tabs, "OnMouseClick", new MouseEventArgs(MouseButtons.Middle, 1, 0, 0, 0));
             Assert.Equal(0, Tabs.TabCount);
             Assert.Equal(16.5, Stored(Amp).Rows[0]["A60"]);
@@ -327,10 +327,10 @@ namespace Tests.AeDbEditor
         {
             Open(Map);
             SelectTable(Map);
-            _answers["AceDBEditor.DeleteTable"] = 7;
+            _answers["AceDBEditor.DeleteTable"] = (int)DialogResult.No;
             Call(_form, "deleteTable");
             Assert.NotNull(Stored(Map));
-            _answers["AceDBEditor.DeleteTable"] = 6;
+            _answers["AceDBEditor.DeleteTable"] = (int)DialogResult.Yes;
             Call(_form, "deleteTable");
             Assert.Equal(new[] { Amp, Calc }, Names(Tree.Nodes[2].Nodes.Cast<object>()));
             Assert.Equal(0, Tabs.TabCount);
@@ -427,7 +427,7 @@ namespace Tests.AeDbEditor
         {
             DataGridView dgv = Open(Calc);
             SelectColumns(dgv, "TYPE", "V115");
-            _answers["AceDBEditor.DeleteColumn"] = 6;
+            _answers["AceDBEditor.DeleteColumn"] = (int)DialogResult.Yes;
             Call(Navigator(dgv), "deleteColumnToolStripMenuItem_Click", null, EventArgs.Empty);
             Assert.Contains("AceDBEditor.DeleteFixedColumn", _dialogs);
             Assert.Equal(new[] { "ID", "TYPE", "DEFAULT" }, Names(Stored(Calc).Columns.Cast<object>()));
