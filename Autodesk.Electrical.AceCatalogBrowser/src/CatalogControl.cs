@@ -1030,7 +1030,7 @@ namespace Autodesk.Electrical.AceCatalogBrowser
             colLisp.Add(new TypedValue((int)LispDataType.Text, catalogNum ?? "")); // catalog 
             colLisp.Add(new TypedValue((int)LispDataType.Text, assemblyCode ?? "")); // assembly code
 
-            string pinList = Acad.Invoke(colLisp).ToString();
+            string pinList = Acad.Invoke(colLisp)?.ToString();
             if (string.IsNullOrEmpty(pinList))
             {
                 return result;
