@@ -288,15 +288,7 @@ namespace Autodesk.Electrical.SharedControl
             {
                 // Containers exist only for generated rows, so levels beyond the virtualized view
                 // get no cell and no marker here; the layout pass binds them once generated.
-                DataGridRow dgr = (DataGridRow)dg_levels.ItemContainerGenerator.ContainerFromIndex(index);
-                if (dgr != null)
-                {
-                    DataGridCell dgc =
-                        (DataGridCell)
-                        Util.FindVisualChild<DataGridCellsPresenter>(dgr).ItemContainerGenerator.ContainerFromIndex(1);
-                    _levels[index].Cell = dgc;
-                    canvas.Children.Add(_levels[index].ConnectionPoint);
-                }
+                EnsureCell(index);
             }
 
             //Place Data to UI
