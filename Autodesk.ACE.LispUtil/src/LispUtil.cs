@@ -67,6 +67,16 @@ namespace Autodesk.ACE.LispUtil {
 				}
 			}
 
+			// The project's own default catalog is used only when load mode is 1 and that path
+			// exists; it is checked before the folder searches, so a default_cat.mdb found there
+			// does not hide it.
+			int catalogLoadMode = 0;
+			// if --> Project catalog load mode.
+			if (AceMgdUtils.ProjectUtil.GetProjectSetting((int) AceMgdUtils.ProjectUtil.ProjectSettingType.WCatalogLoadMode,ref catalogLoadMode) && catalogLoadMode == 1 &&
+			AceMgdUtils.ProjectUtil.GetProjectSetting((int) AceMgdUtils.ProjectUtil.ProjectSettingType.WCatalogDefault, ref catalogFile) && File.Exists(catalogFile)) {
+				return catalogFile;
+			}
+
 			// User defined engineering content.
 			if (!string.IsNullOrEmpty(catalogFile = getEnvValidFilePath("GBL_wd_usr", "default_cat.mdb"))) {
 				return catalogFile;
@@ -80,16 +90,6 @@ namespace Autodesk.ACE.LispUtil {
 			// Options 0 means the set-files, catalog and plc-subfolder steps in findAcadeFile are
 			// skipped.
 			if (!string.IsNullOrEmpty(catalogFile = findAcadeFile(0, "default_cat.mdb"))) {
-				return catalogFile;
-			}
-
-			// The project's own default catalog is used only when load mode is 1 and that path
-			// exists; it is checked after every folder search, so any default_cat.mdb found
-			// earlier wins.
-			int catalogLoadMode = 0;
-			// if --> Project catalog load mode.
-			if (AceMgdUtils.ProjectUtil.GetProjectSetting((int) AceMgdUtils.ProjectUtil.ProjectSettingType.WCatalogLoadMode,ref catalogLoadMode) && catalogLoadMode == 1 &&
-			AceMgdUtils.ProjectUtil.GetProjectSetting((int) AceMgdUtils.ProjectUtil.ProjectSettingType.WCatalogDefault, ref catalogFile) && File.Exists(catalogFile)) {
 				return catalogFile;
 			}
 

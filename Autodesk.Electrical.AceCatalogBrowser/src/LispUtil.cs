@@ -211,8 +211,8 @@ namespace Autodesk.Electrical.AceCatalogBrowser
         internal static string getCatalogDatabaseFilePath()
         {
             // Search order is: project-named _cat.mdb, default_cat.mdb beside the project, the
-            // user folder, the catalog folder, the general file search, and then the custom path
-            // from the project settings. The first file that exists wins. The result is an empty
+            // custom path from the project settings, the user folder, the catalog folder, and then
+            // the general file search. The first file that exists wins. The result is an empty
             // string, not null, when nothing is found.
             string catalogFile = string.Empty;
             string curProjFile = AceProjectUtil.GetActiveProjectFileName();
@@ -229,6 +229,16 @@ namespace Autodesk.Electrical.AceCatalogBrowser
                     return (catalogFile);
             }
 
+            // See if our project settings include our own catalog file
+            int iDBType = 0;
+            // The custom catalog path is checked before the folder searches, so a default_cat.mdb
+            // found there does not hide a configured custom database.
+            if ((AceProjectUtil.GetProjectSetting(AceProjectUtil.SETTING_CATALOG_DB_AVAILABLE_TYPE, ref iDBType)) && (iDBType == (int)AceProjectUtil.CatalogDBAvailableType.CUSTOM_CATALOG_DB)
+                && (AceProjectUtil.GetProjectSetting(AceProjectUtil.SETTING_CATALOG_DB_PATH, ref catalogFile)) && (File.Exists(catalogFile)))
+            {
+                return catalogFile;
+            }
+
             // Still no luck, so get the catalog path setting
             if(!string.IsNullOrEmpty((catalogFile = getEnvValidFilePath("GBL_wd_usr", "default_cat.mdb"))))
                 return (catalogFile);
@@ -238,16 +248,6 @@ namespace Autodesk.Electrical.AceCatalogBrowser
             // steps are skipped.
             if (!string.IsNullOrEmpty((catalogFile = findAcadeFile(0, "default_cat.mdb"))))
                 return (catalogFile);
-
-            // See if our project settings include our own catalog file
-            int iDBType = 0;
-            // The custom catalog path is checked last. A default_cat.mdb found in any earlier
-            // location takes priority over a configured custom database.
-            if ((AceProjectUtil.GetProjectSetting(AceProjectUtil.SETTING_CATALOG_DB_AVAILABLE_TYPE, ref iDBType)) && (iDBType == (int)AceProjectUtil.CatalogDBAvailableType.CUSTOM_CATALOG_DB)
-                && (AceProjectUtil.GetProjectSetting(AceProjectUtil.SETTING_CATALOG_DB_PATH, ref catalogFile)) && (File.Exists(catalogFile)))
-            {
-                return catalogFile;
-            }
 
             return string.Empty;
         }
@@ -484,19 +484,17 @@ namespace Autodesk.Electrical.AceCatalogBrowser
                         case "System.UInt32" :
                         case "System.Int64"  :
                         case "System.UInt64" :
-                            // This is an unboxing cast, so it only succeeds when the cell holds an
-                            // Int32. UInt32 and 64-bit cells throw
-                            // InvalidCastException. The same rule applies to the short and double
-                            // casts below.
-                            trueResult.Add(new TypedValue((short)RTLONG,(int)dr[i]));
+                            // Converted, not unboxed, so a cell of any of these types gives its
+                            // value when it fits; the same holds for the short and double cases below.
+                            trueResult.Add(new TypedValue((short)RTLONG,Convert.ToInt32(dr[i])));
                             break;
                         case "System.Int16":
                         case "System.UInt16":
-                            trueResult.Add(new TypedValue((short)RTSHORT,(short)dr[i]));
+                            trueResult.Add(new TypedValue((short)RTSHORT,Convert.ToInt16(dr[i])));
                             break;
                         case "System.Double" :
                         case "System.Decimal" :
-                            trueResult.Add(new TypedValue((short)RTREAL,(double)dr[i]));
+                            trueResult.Add(new TypedValue((short)RTREAL,Convert.ToDouble(dr[i])));
                            break;
                         default:
                             // The default branch also covers DBNull, which ToString turns into an

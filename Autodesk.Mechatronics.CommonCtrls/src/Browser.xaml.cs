@@ -544,11 +544,11 @@ namespace Autodesk.Mechatronics.CommonCtrls
             if (!viewModel.BrowserSettings.CrossProjectSettings.IsDetailTabVisible)
                 return;
 
-            // If the host refused to resize, the tree gives up the detail width so both columns
-            // fit in the unchanged panel.
+            // If the host refused to resize, the tree gives up the detail width, or all of its own
+            // width when that is less, so both columns fit in the unchanged panel.
             if (args.Ignored)
             {
-                _treeGridCol.Width = new GridLength(_treeGridCol.Width.Value - viewModel.BrowserSettings.CrossProjectSettings.OriginalColWidth);
+                _treeGridCol.Width = new GridLength(Math.Max(0, _treeGridCol.Width.Value - viewModel.BrowserSettings.CrossProjectSettings.OriginalColWidth));
                 return;
             }
 
@@ -898,7 +898,7 @@ namespace Autodesk.Mechatronics.CommonCtrls
         }
 
         /// <summary>
-        /// e.Parameter.GetType() throws if the parameter is null. Details with a tag or terminal
+        /// A null parameter, such as no selected row, leaves it disabled. Details with a tag or terminal
         /// strip, and wires with a wire number, allow surfing. A detail that shows the peer-only
         /// item does not.
         /// </summary>
@@ -909,7 +909,7 @@ namespace Autodesk.Mechatronics.CommonCtrls
             {
                 e.CanExecute = false;
             }
-            else if (e.Parameter.GetType() == typeof(ComponentDetail))
+            else if (e.Parameter?.GetType() == typeof(ComponentDetail))
             {
                 ComponentDetail compDetail = e.Parameter as ComponentDetail;
                 
@@ -923,7 +923,7 @@ namespace Autodesk.Mechatronics.CommonCtrls
                         e.CanExecute = true;
                 }
             }
-            else if (e.Parameter.GetType() == typeof(WireConnection))
+            else if (e.Parameter?.GetType() == typeof(WireConnection))
             {
                 WireConnection wireConnection = e.Parameter as WireConnection;
                 // Wire will not get tag or terminal strip, we will use wire no to surf
@@ -1594,8 +1594,13 @@ namespace Autodesk.Mechatronics.CommonCtrls
             if (viewModel == null)
                 return;
 
+            // A timed or requested sync has stopped the timer already: it is armed again, so
+            // interval sync goes on after the refresh.
             if (viewModel.IsRefreshing)
+            {
+                StartSyncTimer();
                 return;
+            }
 
             if (sender != null && viewModel.CurrentStatus == BrowserStatus.SyncingData)
                 return;

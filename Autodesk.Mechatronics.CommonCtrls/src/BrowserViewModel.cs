@@ -99,14 +99,16 @@ namespace Autodesk.Mechatronics.CommonCtrls
         }
 
         /// <summary>
-        /// Only an Application sender is handled. It reuses the design-loaded path, so the filter
-        /// is consolidated before the tree is reloaded.
+        /// Only an Application sender is handled. Its project settings are loaded first, as in the
+        /// constructor; then it reuses the design-loaded path, so the filter is consolidated before
+        /// the tree is reloaded.
         /// </summary>
         private void Instance_OnApplicationSwitched(object sender, System.EventArgs e)
         {
             Application mtApp = sender as Application;
             if (mtApp == null) return;
             RegisterApplicationEvent(mtApp);
+            InitProjectSettings(mtApp);
             OnDesignLoaded(mtApp, null);
         }
 

@@ -148,6 +148,10 @@ namespace Tests.CatalogBrowser
             Assert.Equal("( ( 48V'DC 1 ) )", Lisp("AECatSelect", _catalog, "SELECT STYLE, TYPE IS NULL FROM CR WHERE CATALOG = 'CR-48'"));
 
             Assert.Equal("T", Lisp("AECatCommand", _catalog, "UPDATE CR SET COIL = '48VDC' WHERE CATALOG = 'CR-48'"));
+            // A currency column gives its values as reals.
+            Assert.Equal("T", Lisp("AECatCommand", _catalog, "ALTER TABLE CR ADD COLUMN PRICE CURRENCY"));
+            Assert.Equal("T", Lisp("AECatCommand", _catalog, "UPDATE CR SET PRICE = 12.5 WHERE CATALOG = 'CR-48'"));
+            Assert.Equal("( ( CR-48 12.5 ) )", Lisp("AECatSelect", _catalog, "SELECT CATALOG, PRICE FROM CR WHERE CATALOG = 'CR-48'"));
             Assert.Equal("T", Lisp("AECatDeleteRecords", _catalog, "CR", "COIL = '48VDC'"));
             Assert.Equal("2", Lisp("AECatGetRecordCount", _catalog, "CR"));
 
@@ -247,9 +251,20 @@ namespace Tests.CatalogBrowser
                 Assert.Equal("T", Lisp("AEAssociateSymbol", "PB", "ACME", "PB-101", "", library + "HPB13.dwg"));
                 Assert.Equal(new[] { "CatalogBrowser.ConfirmAssociate: " }, _dialogs.Select(d => d.Substring(0, d.IndexOf(' ') + 1)));
                 Assert.Equal("( ( HPB12;HPB13 ) )", Lisp("AECatSelect", Path.Combine(user, "default_cat.mdb"), "SELECT SYMBOL2D FROM PB WHERE CATALOG = 'PB-101'"));
+
+                // A custom catalog that the project names wins over the folders' default catalogs.
+                string custom = Path.Combine(catalogs, "custom_cat.mdb");
+                File.Copy(_catalog, custom);
+                Environment.SetEnvironmentVariable("ACE_PROJECT_CATALOG_DB_AVAILABLE_TYPE", "1");
+                Environment.SetEnvironmentVariable("ACE_PROJECT_CATALOG_DB_PATH", custom);
+                _app.Initialize();
+                Assert.Equal("T", Lisp("AEAssociateSymbol", "PB", "ACME", "PB-100", "", library + "HPB13.dwg"));
+                Assert.Equal("( ( HPB11;VPB11;HPB13 ) )", Lisp("AECatSelect", custom, "SELECT SYMBOL2D FROM PB WHERE CATALOG = 'PB-100'"));
             }
             finally
             {
+                Environment.SetEnvironmentVariable("ACE_PROJECT_CATALOG_DB_AVAILABLE_TYPE", null);
+                Environment.SetEnvironmentVariable("ACE_PROJECT_CATALOG_DB_PATH", null);
                 Environment.SetEnvironmentVariable("GBL_wd_usr", null);
                 Environment.SetEnvironmentVariable("GBL_wd_catalogs", null);
                 Environment.SetEnvironmentVariable("ACE_PROJECT_EACLIBPATH", null);
